@@ -1,0 +1,7 @@
+/// <summary>
+/// Values are positional, so inserting or reordering entries changes the numbers of later ones.
+/// </summary>
+public enum Orientation { 
+    HORIZONTAL,
+    VERTICAL
+}
