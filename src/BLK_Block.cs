@@ -107,7 +107,7 @@ public class BLK_Block : MonoBehaviour
         this.exit = exit;
 
         // Scaling a drag delta by this axis keeps only the component along the vehicle's length.
-        this.posDirection = (orientation == Orientation.Horizontal ? Vector3.right : Vector3.up); // Constant, drag direction will never change.
+        this.posDirection = (orientation == Orientation.HORIZONTAL ? Vector3.right : Vector3.up); // Constant, drag direction will never change.
         // Any non-zero exit makes this the vehicle that can leave the board and end the level.
         this.isTrigger = (exit == Vector3.zero ? false : true);
 
@@ -191,14 +191,14 @@ public class BLK_Block : MonoBehaviour
 	private void CalcMoveRange()
 	{
 		int x, y;
-        if (orientation == Orientation.Horizontal)
+        if (orientation == Orientation.HORIZONTAL)
 		{
 			x = (int)fieldPosition.x;
 			// Walks left while tiles are empty; with a left exit it may go to -length, fully off
 			// the board.
 			while (
 				x - 1 >= (exit == Vector3.left ? -length : 0) && // Exit left
-				(x <= 0 || mother.field[x - 1, (int)fieldPosition.y] == Tile.Empty))
+				(x <= 0 || mother.field[x - 1, (int)fieldPosition.y] == BLK_Game.FieldState.FREE))
 			{
 				x--;
 			}
@@ -209,7 +209,7 @@ public class BLK_Block : MonoBehaviour
 			x = (int)fieldPosition.x;
 			while (
 				x + (length - 1) + 1 < (exit == Vector3.right ? mother.columns + (length) : mother.columns) && // Exit right
-				(x + (length - 1) >= mother.columns - 1 || mother.field[x + (length - 1) + 1, (int)fieldPosition.y] == Tile.Empty))
+				(x + (length - 1) >= mother.columns - 1 || mother.field[x + (length - 1) + 1, (int)fieldPosition.y] == BLK_Game.FieldState.FREE))
 			{
 				x++;
 			}	
@@ -220,7 +220,7 @@ public class BLK_Block : MonoBehaviour
 			y = (int)fieldPosition.y;
 			while (
 				y - 1 >= (exit == Vector3.down ? -length : 0) && // Exit down
-				(y <= 0 || mother.field[(int)fieldPosition.x, y - 1] == Tile.Empty))
+				(y <= 0 || mother.field[(int)fieldPosition.x, y - 1] == BLK_Game.FieldState.FREE))
 			{
 				y--;
 			}
@@ -231,7 +231,7 @@ public class BLK_Block : MonoBehaviour
 			y = (int)fieldPosition.y;
 			while (
 				y + (length - 1) + 1 < (exit == Vector3.up ? mother.rows + (length) : mother.rows) && // Exit up
-				(y + (length - 1) >= mother.rows - 1 || mother.field[(int)fieldPosition.x, y + (length - 1) + 1] == Tile.Empty))
+				(y + (length - 1) >= mother.rows - 1 || mother.field[(int)fieldPosition.x, y + (length - 1) + 1] == BLK_Game.FieldState.FREE))
 			{
 				y++;
 			}
@@ -249,28 +249,28 @@ public class BLK_Block : MonoBehaviour
 
 		Vector3 posStart = transform.position;
         // Converts the centre back to the fractional tile index of the vehicle's back end.
-        float posFieldOffset = (orientation == Orientation.Horizontal
+        float posFieldOffset = (orientation == Orientation.HORIZONTAL
             ? (transform.position.x - length * mother.tileSize.x * 0.5f - mother.fieldRect.xMin) / mother.tileSize.x
             : (transform.position.y - length * mother.tileSize.x * 0.5f - mother.fieldRect.yMin) / mother.tileSize.y);
 
 		// Rounding snaps to the nearest tile; 2.4 tiles from the start moves by 2.
-		float posFieldShift = (orientation == Orientation.Horizontal
+		float posFieldShift = (orientation == Orientation.HORIZONTAL
             ? Mathf.Round(posFieldOffset - fieldPosition.x)
             : Mathf.Round(posFieldOffset - fieldPosition.y));
 
-		fieldPosition = (orientation == Orientation.Horizontal
+		fieldPosition = (orientation == Orientation.HORIZONTAL
             ? new Vector2(fieldPosition.x + posFieldShift, fieldPosition.y)
             : new Vector2(fieldPosition.x, fieldPosition.y + posFieldShift));
 
 		// Any part beyond the board edge counts as leaving it; CalcMoveRange lets only exit
 		// vehicles get there.
-		bool isLevelComplete = (orientation == Orientation.Horizontal
+		bool isLevelComplete = (orientation == Orientation.HORIZONTAL
             ? fieldPosition.x < 0 || fieldPosition.x + (length - 1) >= mother.columns
             : fieldPosition.y < 0 || fieldPosition.y + (length - 1) >= mother.rows);
 		
 		if (isLevelComplete)
 		{
-			if (orientation == Orientation.Horizontal)
+			if (orientation == Orientation.HORIZONTAL)
 			{
 				// A completing vehicle is placed fully off board on its exit side.
 				fieldPosition = new Vector2(exit == Vector3.left ? -length : mother.columns, fieldPosition.y);
@@ -281,7 +281,7 @@ public class BLK_Block : MonoBehaviour
 			}
 		}
 		
-		Vector3 posEnd = (orientation == Orientation.Horizontal
+		Vector3 posEnd = (orientation == Orientation.HORIZONTAL
             ? new Vector3(mother.fieldRect.xMin + fieldPosition.x * mother.tileSize.x + length * mother.tileSize.x * 0.5f, transform.position.y, transform.position.z)
             : new Vector3(transform.position.x, mother.fieldRect.yMin + fieldPosition.y * mother.tileSize.y + length * mother.tileSize.x * .5f, transform.position.z));
 		

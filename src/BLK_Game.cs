@@ -33,7 +33,7 @@ public class BLK_Game : Game {
     /* The Rect that covers the area where the game is drawn (affected by screen resolution) */
     public Rect fieldRect { get; set; }
 
-    public override Game.GameType GetGameType() {
+    public override GameType GetGameType() {
         return GameType.BLK;
     }
 

@@ -24,17 +24,17 @@ public class ScreenManager : Singleton<ScreenManager>
 		base.Awake ();
 
 		// Width greater than height is treated as landscape; square screens count as portrait.
-		this.screenOrientation = Screen.width > Screen.height ? Orientation.LandscapeLeft : Orientation.Portrait;
+		this.screenOrientation = Screen.width > Screen.height ? Orientation.HORIZONTAL : Orientation.VERTICAL;
 		// Aspect is always short side over long side, e.g. 1024x768 gives 0.75.
-		this.screenAspect = this.screenOrientation == Orientation.LandscapeLeft ? (float)Screen.height / (float)Screen.width : (float)Screen.width / (float)Screen.height;
+		this.screenAspect = this.screenOrientation == Orientation.HORIZONTAL ? (float)Screen.height / (float)Screen.width : (float)Screen.width / (float)Screen.height;
 		// Density is 1 at the native 0.75 aspect; a 16:9 landscape screen gives 0.75 / 0.5625 ≈
 		// 1.33.
-		this.screenDensity = this.screenOrientation == Orientation.LandscapeLeft ? ScreenManager.NATIVE_SCREEN_ASPECT / this.screenAspect : this.screenAspect / NATIVE_SCREEN_ASPECT;
+		this.screenDensity = this.screenOrientation == Orientation.HORIZONTAL ? ScreenManager.NATIVE_SCREEN_ASPECT / this.screenAspect : this.screenAspect / NATIVE_SCREEN_ASPECT;
 
 		// Scene height in world units is the camera's full orthographic height, truncated to an
 		// integer.
 		this.sceneSize = new Vector3 ((int)(Camera.main.orthographicSize * 2), (int)(Camera.main.orthographicSize * 2));
-		this.sceneSize = Vector2.Scale (this.sceneSize, new Vector2 (this.screenOrientation == Orientation.LandscapeLeft ? 1 / this.screenAspect : this.screenAspect, 1));
+		this.sceneSize = Vector2.Scale (this.sceneSize, new Vector2 (this.screenOrientation == Orientation.HORIZONTAL ? 1 / this.screenAspect : this.screenAspect, 1));
 		this.sceneRect = new Rect (-this.sceneSize.x / 2, -this.sceneSize.y / 2, this.sceneSize.x, this.sceneSize.y);
 		// The native rect keeps the height and divides the width by density, mapping back to the
 		// native aspect.

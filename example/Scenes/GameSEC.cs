@@ -1,0 +1,10 @@
+// Scene setup for GameSEC (the host's part of the Unity player).
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void GameSEC()
+    {
+        Common();
+    }
+}
