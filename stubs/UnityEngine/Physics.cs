@@ -17,7 +17,11 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        // As in Unity: the transform of the Rigidbody the collider belongs to, else the collider's own.
+        public Transform transform
+        {
+            get { if (collider == null) return null; Rigidbody body = collider.attachedRigidbody; return body != null ? body.transform : collider.transform; }
+        }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
     }
