@@ -2,7 +2,6 @@
 // the first touch also reads as the mouse (Fire1, mousePosition), as on a phone; OnMouseDown for a touch's begin.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -43,8 +42,6 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
-            keysDown.Clear();
             for (int i = 0; i < touches.Count; i++) { Touch t = touches[i]; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touches[i] = t; }
             var later = new List<Feed>();
             var waiting = new HashSet<int>();
@@ -81,14 +78,21 @@ namespace UnityEngine
             if (touches.Count > 0) lastMouse = touches[0].position;
         }
 
-        internal static void EndFrame() { }
+        // An ended touch and a pressed key are seen for one frame only.
+        internal static void EndFrame()
+        {
+            touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+            keysDown.Clear();
+        }
 
         internal static void SendMouseDown()
         {
-            if (touches.Count == 0 || touches[0].phase != TouchPhase.Began) return;
+            // As Unity does for a click: the first touch that began this frame, through the main camera, past the
+            // "Ignore Raycast" layer; the nearest 3D box and the top-most 2D box each get OnMouseDown.
+            int first = touches.FindIndex(t => t.phase == TouchPhase.Began);
             Camera cam = Camera.main;
-            if (cam == null) return;
-            Vector3 screen = touches[0].position;
+            if (first < 0 || cam == null) return;
+            Vector3 screen = touches[first].position;
             int mask = ~(1 << 2);
             var targets = new List<GameObject>();
             if (Physics.Raycast(cam.ScreenPointToRay(screen), out RaycastHit hit, float.PositiveInfinity, mask)) targets.Add(hit.collider.gameObject);
