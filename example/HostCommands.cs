@@ -107,7 +107,8 @@ public static class HostCommands
         var sprite = go.GetComponent<SpriteRenderer>();
         if (sprite != null && sprite.enabled && sprite.sprite != null) sb.Append("  [").Append(sprite.sprite.name).Append(']');
         var text = go.GetComponent<TextMesh>();
-        if (text != null) sb.Append("  \"").Append(text.text).Append('"');
+        var textRenderer = go.GetComponent<MeshRenderer>();
+        if (text != null && (textRenderer == null || textRenderer.enabled)) sb.Append("  \"").Append(text.text).Append('"');
         var animator = go.GetComponent<Animator>();
         if (animator != null && animator.currentStateName != null) sb.Append("  <").Append(animator.currentStateName).Append('>');
         Player.Out.WriteLine(sb.ToString());
