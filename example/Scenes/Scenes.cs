@@ -29,7 +29,8 @@ public static partial class Scenes
         Kit.MainCamera();
     }
 
-    /// <summary>The navigation bar every scene has: seven buttons on the "Navigation" layer.</summary>
+    /// <summary>The navigation bar every scene has: seven buttons on the "Navigation" layer (placed so that the
+    /// 170 units NavigationBar shifts the group right on Home keep Journal and Speaker on screen).</summary>
     public static NavigationBar NavigationBar()
     {
         var bar = Kit.Obj("NavigationBar").AddComponent<NavigationBar>();
@@ -38,12 +39,12 @@ public static partial class Scenes
         bar.btnIntro = Button<NavigationIntro>("btnIntro", group, -600, 440, "_play", "_stop");
         bar.btnInfo = Button<NavigationButton>("btnInfo", group, -480, 440, "_icon");
         bar.btnHome = Button<NavigationButton>("btnHome", group, -600, 440, "_icon");
-        var journal = Button<NavigationJournal>("btnJournal", group, 480, 440, "_icon");
+        var journal = Button<NavigationJournal>("btnJournal", group, 360, 440, "_icon");
         journal.objCounter = Kit.Obj("objCounter", journal.transform, 40, 40);
         Kit.Sprite(journal.objCounter, 40, 40, "GUI", 5);
         journal.txtCounter = Kit.Text("txtCounter", journal.objCounter.transform).gameObject.AddComponent<MultiLanguageText>();
         bar.btnJournal = journal;
-        bar.btnSpeaker = Button<NavigationSpeaker>("btnSpeaker", group, 600, 440, "_on", "_off");
+        bar.btnSpeaker = Button<NavigationSpeaker>("btnSpeaker", group, 480, 440, "_on", "_off");
         var previous = Button<NavigationArrow>("btnPrevious", group, -640, 0, "_on", "_off");
         previous.direction = NavigationArrow.Direction.LEFT;
         var next = Button<NavigationArrow>("btnNext", group, 640, 0, "_on", "_off");
