@@ -71,11 +71,8 @@ public class HomeTests : GameTest
     public void SceneTriggerLoadsItsSceneAfterItsDelay()
     {
         Start();
-        var plane = Kit.Character("Plane", null, -500, -100, Kit.Clicky("Plane"));
-        plane.gameObject.AddComponent<SceneTrigger>().sceneNumber = 1;
-        Player.Run(0.1f);
-        Do("tap Plane");
-        Assert.Equal("Plane_click", plane.animator.currentStateName);
+        Do("tap Airport");
+        Assert.Equal("Airport_click", GameObject.Find("Airport").GetComponent<Animator>().currentStateName);
         Player.Run(0.2f);
         Assert.Null(Find<Loading>());
         Player.Run(1f);
@@ -87,6 +84,7 @@ public class HomeTests : GameTest
     public void MonkeyTapsClickableCharactersOnlyWhileOn()
     {
         Start();
+        GameObject.Find("Airport").GetComponent<AF2DCharacter>().SetClickability(false);
         int clicks = 0;
         InputManager.instance.OnClickEvent += (o, e) =>
         {

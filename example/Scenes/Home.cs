@@ -22,6 +22,9 @@ public static partial class Scenes
             Kit.Character("Kid2", kids.transform, 200, -250, Kit.Clicky("Kid2", "click", "Kid2_wave"), "body"),
         };
 
+        var airport = Kit.Character("Airport", null, -450, -100, Kit.Clicky("Airport"));
+        airport.gameObject.AddComponent<SceneTrigger>().sceneNumber = 1;
+
         var title = Kit.Obj("Title", null, 0, 150).AddComponent<MultiLanguageSprites>();
         title.sprites = new System.Collections.Generic.List<SpriteRenderer>
         {
