@@ -32,7 +32,7 @@ public class DEP_CargoSign : MonoBehaviour  {
     StartCoroutine(TriggerRoutine());
   }
   
-  void OnDestory() {
+  void OnDestroy() {
     isActive = false;
     StopAllCoroutines();
   }
