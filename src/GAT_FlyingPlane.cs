@@ -40,6 +40,7 @@ public class GAT_FlyingPlane : MonoBehaviour
 		// it never exits.
 		while (newSpriteIndex == currentSpriteIndex)
 			newSpriteIndex = Random.Range(0, sprites.Length);
+		currentSpriteIndex = newSpriteIndex;
 
 		for (int i = 0, j = sprites.Length; i < j; i++)
 			sprites[i].enabled = i == newSpriteIndex;
