@@ -54,6 +54,7 @@ public class MAC_Component : MonoBehaviour {
 		mother.OnMachineStateEvent += OnMachineStateEvent;
 		
 		posOrigin = transform.position;
+		rotationStart = transform.localRotation;
 		
 		animator = GetComponent<Animator>();
 		

@@ -76,6 +76,10 @@ public class MAC_Game : Game {
     }
     public override void OnStart() {
         base.OnStart();
+        // Reloads the persisted counters so progress carries across sessions.
+        achievementLocalValues[Achievement.MAC_25_MACHINES] = AchievementHelper.GetAchievementValue(Achievement.MAC_25_MACHINES);
+        achievementLocalValues[Achievement.MAC_REMOVE_50_COMPONENTS] = AchievementHelper.GetAchievementValue(Achievement.MAC_REMOVE_50_COMPONENTS);
+        achievementLocalValues[Achievement.MAC_LIFT_BALLOON_10_TIMES] = AchievementHelper.GetAchievementValue(Achievement.MAC_LIFT_BALLOON_10_TIMES);
     }
     public override void OnResume() {
         base.OnResume();
