@@ -122,12 +122,10 @@ public class BLK_Game : Game {
             OnAchieve(Achievement.BLK_LEVEL_4_UNDER_10_STEPS);
         }
         if (!achievementMap[Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS]) {
-            // Adds this level's moves to the running total even though the unlock check below uses
-            // only moveCount.
             achievementLocalValues[Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS] += moveCount;
             AchievementHelper.SetAchievementValue(Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS, achievementLocalValues[Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS]);
 
-            if (currentLevel == 4 && moveCount < 50) {
+            if (currentLevel == 4 && achievementLocalValues[Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS] < 50) {
                 OnAchieve(Achievement.BLK_ALL_LEVEL_UNDER_50_STEPS);
             }
         }
