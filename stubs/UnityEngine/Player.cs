@@ -54,7 +54,7 @@ namespace UnityEngine
             FrameCount++;
             Input.BeginFrame();
             RunStarts();
-            foreach (var c in Live()) if (c is MonoBehaviour mb && Runs(mb)) Send(mb, "FixedUpdate");
+            foreach (var c in Live()) if (c is MonoBehaviour mb && Runs(mb) && mb.started) Send(mb, "FixedUpdate");
             Physics.Simulate();
             ResumeRoutines(r => r.wait is WaitForFixedUpdate);
             Input.SendMouseDown();
