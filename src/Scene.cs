@@ -64,12 +64,13 @@ public class Scene : MonoBehaviour
 
 	private void OnStateChangedEvent(AF2DCharacter character, int layer, AnimatorStateInfo previousState, AnimatorStateInfo currentState)
 	{
-		// A state change also counts the character as visited but, unlike a tap, never fires the
-		// achievement itself; the next new tap can.
+		// A state change also counts the character as visited, like a tap.
 		if (!achievementMap[achievementAllAnim] && !clickedCharacters.Contains(character))
 		{
 			clickedCharacters.Add(character);
 			clickedCharacterCount++;
+			if (clickedCharacterCount >= clickableCharacters.Count)
+				OnAchieve(achievementAllAnim);
 		}
 
 		foreach (CharacterAchievement characterAchievement in characterAchievements)
