@@ -243,9 +243,9 @@ public class Sticker : MonoBehaviour
 		sprite.enabled = true;
 
 		Vector3 posStart = transform.position;
-		// The target sits beside the journal button with its y mirrored; example, a button at
-		// (400, 300) gives (450, -350).
-		Vector3 posEnd = new Vector3(btnNavigationJournal.transform.position.x + 50, (btnNavigationJournal.transform.position.y * -1) - 50, 0);
+		// The target sits beside the journal button; example, a button at (400, 300) gives
+		// (450, 250).
+		Vector3 posEnd = new Vector3(btnNavigationJournal.transform.position.x + 50, btnNavigationJournal.transform.position.y - 50, 0);
 
 		Vector3 scaleStart = transform.localScale;
 		Vector3 scaleEnd = new Vector3(2.2f, 2.2f, 1);
