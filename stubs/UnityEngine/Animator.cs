@@ -64,6 +64,7 @@ namespace UnityEngine
         public bool loop;
         public List<AnimatorTransitionDef> transitions = new List<AnimatorTransitionDef>();
         public List<AnimatorEventDef> events = new List<AnimatorEventDef>();
+        public Vector3? localPosition;
 
         public AnimatorStateDef(string name, float length, bool loop) { this.name = name; this.length = length; this.loop = loop; }
 
@@ -86,6 +87,8 @@ namespace UnityEngine
             transitions[transitions.Count - 1].duration = seconds;
             return this;
         }
+        /// <summary>The clip's position curve in plain form: the object's local position while the state plays.</summary>
+        public AnimatorStateDef Position(Vector3 localPosition) { this.localPosition = localPosition; return this; }
         AnimatorStateDef Add(AnimatorTransitionDef t) { transitions.Add(t); return this; }
     }
 
@@ -156,6 +159,7 @@ namespace UnityEngine
             public Dictionary<string, int> ints = new Dictionary<string, int>();
             public LayerRun[] layers;
             public bool asleep;
+            public Vector3? rest;
         }
 
         class LayerRun
@@ -227,7 +231,12 @@ namespace UnityEngine
                 if (t.duration > 0f) { l.next = target; l.nextTime = 0f; l.nextFresh = true; l.transitionLeft = t.duration; Advance(target, ref l.nextTime, ref l.nextFresh, 0f); }
                 else { l.state = target; l.time = 0f; l.fresh = true; Advance(target, ref l.time, ref l.fresh, 0f); }
             }
-            if (rt != null && rt.owner == this) rt.triggers.ExceptWith(consumed);
+            if (rt == null || rt.owner != this || rt.layers == null) return;
+            rt.triggers.ExceptWith(consumed);
+            // Write Defaults: a state with a position moves the object there, a state without puts back where it was.
+            AnimatorStateDef posed = rt.layers.Select(l => l.next ?? l.state).LastOrDefault(s => s != null && s.localPosition != null);
+            if (posed != null) { if (rt.rest == null) rt.rest = transform.localPosition; transform.localPosition = posed.localPosition.Value; }
+            else if (rt.rest != null) { transform.localPosition = rt.rest.Value; rt.rest = null; }
         }
 
         // Any-state transitions first, then the state's own conditional ones, then exit time once its length has passed.
