@@ -48,6 +48,8 @@ public class SRU_Game : Game
 	{
 		// Places the stewardess 20% across the scene and 50 units below centre.
 		stewardess.transform.parent.position = new Vector3( Singleton<ScreenManager>.instance.sceneRect.xMin + Singleton<ScreenManager>.instance.sceneSize.x * 0.2f, Singleton<ScreenManager>.instance.sceneCenter.y - 50f, 0 );
+		for( int i = 0; i < achievLevelPerfect.Length; i++ )
+			achievLevelPerfect[i] = PlayerPrefs.GetInt( PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + i, 0 ) == 1;
 		character = stewardess.transform.GetComponent<AF2DCharacter>();
 		character.OnStateChangedEvent += OnStateChangedEvent;
 		// Subscribe before base.Start so state changes raised during startup are seen.
@@ -55,9 +57,6 @@ public class SRU_Game : Game
 
 		achievementLocalValues[Achievement.SRU_KNOCKOUT_10_TIMES] = AchievementHelper.GetAchievementValue( Achievement.SRU_KNOCKOUT_10_TIMES );
 		achievementLocalValues[Achievement.SRU_SERVE_100_TIMES] = AchievementHelper.GetAchievementValue( Achievement.SRU_SERVE_100_TIMES );
-
-		for( int i = 0; i < achievLevelPerfect.Length; i++ )
-			achievLevelPerfect[i] = PlayerPrefs.GetInt( PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + i, 0 ) == 1;
 	}
 
 	public override void OnDestroy()
