@@ -20,7 +20,6 @@ namespace UnityEngine
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static List<Component> deferred;
         static string pendingLevel;
-        static AsyncOperation pendingAsync;
         internal static bool creatingAssets;
 
         /// <summary>Where the game's log, sounds, loads and URLs are printed.</summary>
@@ -40,7 +39,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToList()) DestroyNow(go, false);
             objects.Clear(); components.Clear(); routines.Clear(); destroyQueue.Clear();
-            pendingLevel = null; pendingAsync = null; QuitRequested = false; Exceptions.Clear();
+            pendingLevel = null; QuitRequested = false; Exceptions.Clear();
             Time.Reset(); Input.Reset(); Application.loadedLevelName = ""; Application.loadedLevel = 0;
         }
 
