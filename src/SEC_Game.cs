@@ -51,14 +51,14 @@ public class SEC_Game : Game
 
     public override void Start()
     {
-        base.Start();
-        Singleton<SoundManager>.instance.OnSoundEnabled += OnSoundEnabled;
         for (int i = 0; i < achievLevelPerfect.Length; ++i)
         {
             // Loads which levels were already finished perfectly in earlier sessions, so
-            // SEC_ALL_PERFECT can span several sessions.
+            // SEC_ALL_PERFECT can span several sessions; read before base.Start() starts the level.
             achievLevelPerfect[i] = UnityEngine.PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + i, 0) == 1;
         }
+        base.Start();
+        Singleton<SoundManager>.instance.OnSoundEnabled += OnSoundEnabled;
     }
 
     public override void OnDestroy()

@@ -118,7 +118,7 @@ public class SEC_Person : MonoBehaviour
     public void startMove()
     {
         // Only one walk coroutine runs at a time; a new target set while walking is still picked
-        // up, since the loop reads position each frame.
+        // up, since the loop reads position each frame, and one sent out mid-walk is freed after.
         if (!isWalking)
         {
             isWalking = true;
@@ -143,7 +143,7 @@ public class SEC_Person : MonoBehaviour
             isWalking = false;
             yield return null;
         }
-        else
+        if (goingOut)
         {
             while (parent.position.x < position.x)
             {
