@@ -1,6 +1,5 @@
 // Building blocks for the scene setups: the host's part of the Unity player, which creates only the objects a
 // scene's scripts look up, bind or need. Art is blank placeholder sprites; nothing here is game logic.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Kit
@@ -112,17 +111,8 @@ public static class Kit
     public static TextMesh Text(string name, Transform parent, float x = 0, float y = 0, string text = "")
     {
         var go = Obj(name, parent, x, y);
-        go.AddComponent<MeshRenderer>();
         var tm = go.AddComponent<TextMesh>();
         tm.text = text;
         return tm;
-    }
-
-    /// <summary>A list of the components on a set of objects.</summary>
-    public static List<T> All<T>(IEnumerable<GameObject> objs) where T : Component
-    {
-        var list = new List<T>();
-        foreach (var o in objs) list.Add(o.GetComponent<T>());
-        return list;
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Values().TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
         public static void SetInt(string key, int value) { Values()[key] = value.ToString(CultureInfo.InvariantCulture); Save(); }
         public static void SetFloat(string key, float value) { Values()[key] = value.ToString("R", CultureInfo.InvariantCulture); Save(); }
-        public static bool HasKey(string key) { return Values().ContainsKey(key); }
         public static void DeleteKey(string key) { Values().Remove(key); Save(); }
         /// <summary>Clears every pref (tests start from no saved state).</summary>
         public static void DeleteAll() { values = new Dictionary<string, string>(); Save(); }

@@ -37,8 +37,6 @@ namespace UnityEngine
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string childName) { return children.Find(c => c.gameObject.name == childName); }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
