@@ -7,52 +7,55 @@ public static partial class Scenes
     static void OnBoard()
     {
         Common("Cosmo", "Locker");
-        var scene = StoryRoot(GameType.SRU, Achievement.SRU_ALL_ANIMATIONS);
-        CountedClicks(scene, CosmoWithSound(scene, -500, -350), Achievement.SRU_FIND_COSMO, 1);
-        CountedClicks(scene, TappableIn("Waldi", scene, -250, -350, Kit.Clicky("Waldi")), Achievement.SRU_WALDI_25_TIMES, 25);
-        TappableIn("OBO_Locker", scene, -300, 200, null, "open", "close").gameObject.AddComponent<OBO_Locker>();
-        GameEntry(GameType.SRU);
+        var scene = StoryScene(GameType.SRU, Achievement.SRU_ALL_ANIMATIONS);
+        var root = scene.transform;
+        Counts(scene, CosmoWithSound(root, -500, -350), Achievement.SRU_FIND_COSMO, 1);
+        Counts(scene, Guy("Waldi", root, -250, -350), Achievement.SRU_WALDI_25_TIMES, 25);
+        TappableIn("OBO_Locker", root, -300, 200, null, "open", "close").gameObject.AddComponent<OBO_Locker>();
+        GameTrigger(GameType.SRU);
     }
 
     static void Cockpit()
     {
         Common("Cosmo", "CabineLights", "PanelLights", "DeskWithSandwich_01", "DeskWithSandwich_02");
-        var scene = StoryRoot(GameType.CBP, Achievement.CBP_ALL_ANIMATIONS);
-        CountedClicks(scene, CosmoWithSound(scene, -500, -350), Achievement.CBP_FIND_COSMO, 1);
-        CountedClicks(scene, TappableIn("Bubbles", scene, -250, -350, Kit.Clicky("Bubbles")), Achievement.CBP_BUBBLES_50_TIMES, 50);
+        var scene = StoryScene(GameType.CBP, Achievement.CBP_ALL_ANIMATIONS);
+        var root = scene.transform;
+        Counts(scene, CosmoWithSound(root, -500, -350), Achievement.CBP_FIND_COSMO, 1);
+        Counts(scene, Guy("Bubbles", root, -250, -350), Achievement.CBP_BUBBLES_50_TIMES, 50);
 
-        var skies = Kit.Character("Skies", scene, 0, 300, SwapController("Skies", "Skies_idleday", "Skies_daytonight", "Skies_idlenight", "Skies_nighttoday", 1f));
+        var skies = Kit.Character("Skies", root, 0, 300, SwapController("Skies", "Skies_idleday", "Skies_daytonight", "Skies_idlenight", "Skies_nighttoday", 1f));
         skies.isClickable = false;
-        var button = TappableIn("DaylightButtons", scene, 0, 100, SwapController("DaylightButtons", "DaylightButtons_DayOn_idle", "DaylightButtons_DayOff_tap",
+        var button = TappableIn("DaylightButtons", root, 0, 100, SwapController("DaylightButtons", "DaylightButtons_DayOn_idle", "DaylightButtons_DayOff_tap",
             "DaylightButtons_DayOff_idle", "DaylightButtons_DayOn_tap", 0.5f));
         button.gameObject.AddComponent<MultiCharacterClick>().otherCharacters = new List<AF2DCharacter> { skies };
         var nightAndDay = button.gameObject.AddComponent<COC_NightAndDay>();
         nightAndDay.characterSkies = skies;
-        nightAndDay.characterBallon = TappableIn("Ballon", scene, -250, 300, FadeController("Ballon", true));
-        nightAndDay.characterUFO = TappableIn("UFO", scene, 250, 300, FadeController("UFO", false));
+        nightAndDay.characterBallon = TappableIn("Ballon", root, -250, 300, FadeController("Ballon", true));
+        nightAndDay.characterUFO = TappableIn("UFO", root, 250, 300, FadeController("UFO", false));
         nightAndDay.characterUFO.SetClickability(false);
 
-        var cabin = TappableIn("COC_CabineLights", scene, -450, 100, null, "blue", "orange");
+        var cabin = TappableIn("COC_CabineLights", root, -450, 100, null, "blue", "orange");
         cabin.GetComponentsInChildren<SpriteRenderer>()[0].enabled = false;
         cabin.gameObject.AddComponent<COC_CabineLights>().soundName = "CabineLights";
-        TappableIn("COC_MiddleLight", scene, -250, 100, null, "row1", "row2", "row3").gameObject.AddComponent<COC_MiddleLight>();
-        TappableIn("COC_PanelLights", scene, 250, 100, null, "1", "2", "3").gameObject.AddComponent<COC_PanelLights>().soundName = "PanelLights";
-        TappableIn("DeskWithSandwich", scene, 450, 100, Kit.Triggers("DeskWithSandwich", "desk"), "desk", "sandwich1", "sandwich2", "sandwich3", "sandwich4")
+        TappableIn("COC_MiddleLight", root, -250, 100, null, "row1", "row2", "row3").gameObject.AddComponent<COC_MiddleLight>();
+        TappableIn("COC_PanelLights", root, 250, 100, null, "1", "2", "3").gameObject.AddComponent<COC_PanelLights>().soundName = "PanelLights";
+        TappableIn("DeskWithSandwich", root, 450, 100, Kit.Triggers("DeskWithSandwich", "desk"), "desk", "sandwich1", "sandwich2", "sandwich3", "sandwich4")
             .gameObject.AddComponent<COC_Sandwich>();
-        GameEntry(GameType.CBP);
+        GameTrigger(GameType.CBP);
     }
 
     static void Destination()
     {
         Common("Cosmo", "suitcasesFront");
-        var scene = StoryRoot(GameType.BLK, Achievement.BLK_ALL_ANIMATIONS);
-        CountedClicks(scene, CosmoWithSound(scene, -500, -350), Achievement.BLK_COSMO_10_TIMES, 10);
-        CountedClicks(scene, TappableIn("Photographer", scene, -250, -350, Kit.Clicky("Photographer")), Achievement.BLK_TAKE_PHOTO_100_TIMES, 100);
+        var scene = StoryScene(GameType.BLK, Achievement.BLK_ALL_ANIMATIONS);
+        var root = scene.transform;
+        Counts(scene, CosmoWithSound(root, -500, -350), Achievement.BLK_COSMO_10_TIMES, 10);
+        Counts(scene, Guy("Photographer", root, -250, -350), Achievement.BLK_TAKE_PHOTO_100_TIMES, 100);
 
         // The slide's Animation Event brings the next location and candy behind the doors.
         var slide = Kit.Clicky("DES_SlidingDoors", "click", "DES_SlidingDoors_slide", 2f);
         slide.layers[0].Find("DES_SlidingDoors_slide").Event("SwitchLocation");
-        var doors = TappableIn("DES_SlidingDoors", scene, 0, 100, slide, "doors").gameObject.AddComponent<DES_SlidingDoors>();
+        var doors = TappableIn("DES_SlidingDoors", root, 0, 100, slide, "doors").gameObject.AddComponent<DES_SlidingDoors>();
         doors.locations = new List<DES_SlidingDoors.Location>();
         doors.spritesCandy = new List<SpriteRenderer>();
         for (int i = 0; i < 3; i++)
@@ -62,28 +65,19 @@ public static partial class Scenes
             doors.spritesCandy.Add(Kit.Sprite(Kit.Obj("Candy" + i, doors.transform), 50, 50, "Main", -1));
         }
 
-        TappableIn("DES_FlyingPlane1", scene, -300, 300, Kit.Clicky("DES_FlyingPlane1", "click", "DES_FlyingPlane1_fly", 3f)).gameObject.AddComponent<DES_FlyingPlane>();
-        TappableIn("DES_FlyingPlane2", scene, 300, 300, Kit.Clicky("DES_FlyingPlane2", "click", "DES_FlyingPlane2_fly", 3f)).gameObject.AddComponent<DES_FlyingPlane>().delayOnStart = true;
-        TappableIn("SuitcaseFront", scene, 450, 100, null, "body", "sticker1", "sticker2", "sticker3").gameObject.AddComponent<DES_SuitcaseFront>();
+        TappableIn("DES_FlyingPlane1", root, -300, 300, Kit.Clicky("DES_FlyingPlane1", "click", "DES_FlyingPlane1_fly", 3f)).gameObject.AddComponent<DES_FlyingPlane>();
+        TappableIn("DES_FlyingPlane2", root, 300, 300, Kit.Clicky("DES_FlyingPlane2", "click", "DES_FlyingPlane2_fly", 3f)).gameObject.AddComponent<DES_FlyingPlane>().delayOnStart = true;
+        TappableIn("SuitcaseFront", root, 450, 100, null, "body", "sticker1", "sticker2", "sticker3").gameObject.AddComponent<DES_SuitcaseFront>();
 
         var shake = Kit.Clicky("DES_IndianGrandfather");
         shake.layers[0].Find("DES_IndianGrandfather_click").Event("ShakeFlowers", 0.5f);
-        var grandfather = TappableIn("DES_IndianGrandfather", scene, 250, -350, shake).gameObject.AddComponent<DES_IndianGrandfather>();
+        var grandfather = TappableIn("DES_IndianGrandfather", root, 250, -350, shake).gameObject.AddComponent<DES_IndianGrandfather>();
         grandfather.ParticleFlowerLeaves = Kit.Obj("FlowerLeaves", grandfather.transform).AddComponent<ParticleSystem>();
 
         var leaves = Kit.Clicky("DES_Fikus");
         leaves.layers[0].Find("DES_Fikus_click").Event("SpawnLeaves", 0.5f);
-        TappableIn("DES_Fikus", scene, -450, 100, leaves).gameObject.AddComponent<DES_Fikus>();
-        GameEntry(GameType.BLK);
-    }
-
-    /// <summary>The story scene's Scene component; the characters under it tagged Achievement count.</summary>
-    static Transform StoryRoot(GameType type, Achievement all)
-    {
-        var scene = Kit.Obj("Scene").AddComponent<Scene>();
-        scene.gameType = type;
-        scene.achievementAllAnim = all;
-        return scene.transform;
+        TappableIn("DES_Fikus", root, -450, 100, leaves).gameObject.AddComponent<DES_Fikus>();
+        GameTrigger(GameType.BLK);
     }
 
     static AF2DCharacter TappableIn(string name, Transform scene, float x, float y, AnimatorController controller, params string[] parts)
@@ -91,12 +85,6 @@ public static partial class Scenes
         var character = Kit.Character(name, scene, x, y, controller, parts);
         character.tag = "Achievement";
         return character;
-    }
-
-    /// <summary>A character achievement counted each time the character's click state is left.</summary>
-    static void CountedClicks(Transform scene, AF2DCharacter character, Achievement achievement, int count)
-    {
-        scene.GetComponent<Scene>().characterAchievements.Add(new Scene.CharacterAchievement { character = character, achievement = achievement, state = character.name + "_click", count = count });
     }
 
     static AF2DCharacter CosmoWithSound(Transform scene, float x, float y)
@@ -126,17 +114,5 @@ public static partial class Scenes
         c.State(name + "_click", 1f, false).Then(name + "_idle").On("fade_out", name + "_hidden");
         if (shown) c.State(name + "_hidden").On("fade_in", name + "_idle");
         return c;
-    }
-
-    /// <summary>The game's entry: its hint animation and the sprite a tap opens the start dialog on.</summary>
-    static void GameEntry(GameType type)
-    {
-        var trigger = Kit.Obj("GameTrigger", null, 500, -350).AddComponent<GameTrigger>();
-        trigger.gameType = type;
-        var hint = new AnimatorController("GameTrigger");
-        hint.State("GameTrigger_idle").On("indicate", "GameTrigger_indicate");
-        hint.State("GameTrigger_indicate", 1f, false).Then("GameTrigger_idle");
-        trigger.GetComponent<Animator>().runtimeAnimatorController = hint;
-        Kit.Part("GameTriggerSprite", trigger.transform, 0, 0, 150, 150);
     }
 }
