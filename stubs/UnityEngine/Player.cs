@@ -266,37 +266,33 @@ namespace UnityEngine
         #region [ Levels ]
         internal static void RequestLoad(string name) { pendingLevel = name; }
 
-        internal static AsyncOperation RequestLoadAsync(string name)
+        internal static AsyncOperation RequestLoadAsync(string name) { return RunAsync(op => LoadSteps(op, name)); }
+        internal static AsyncOperation UnloadUnused() { return RunAsync(UnloadSteps); }
+
+        /// <summary>Runs an operation's steps as a coroutine on a kept helper object, gone when they end.</summary>
+        static AsyncOperation RunAsync(Func<AsyncOperation, IEnumerator> steps)
         {
             var op = new AsyncOperation();
-            var host = new GameObject("~AsyncLoad") { keep = true };
-            var runner = host.AddComponent<AsyncRunner>();
-            runner.StartCoroutine(runner.Load(op, name));
+            var runner = new GameObject("~Async") { keep = true }.AddComponent<AsyncRunner>();
+            runner.StartCoroutine(runner.Run(steps(op)));
             return op;
         }
 
         class AsyncRunner : MonoBehaviour
         {
-            public IEnumerator Load(AsyncOperation op, string name)
-            {
-                yield return null;
-                while (!op.allowSceneActivation) yield return null;
-                pendingLevel = name;
-                yield return null;
-                op.isDone = true;
-                Destroy(gameObject);
-            }
+            public IEnumerator Run(IEnumerator steps) { yield return steps; Destroy(gameObject); }
         }
 
-        internal static AsyncOperation UnloadUnused()
+        static IEnumerator LoadSteps(AsyncOperation op, string name)
         {
-            var op = new AsyncOperation();
-            var host = new GameObject("~Unload") { keep = true };
-            var runner = host.AddComponent<AsyncRunner>();
-            runner.StartCoroutine(Finish(op, host));
-            return op;
+            yield return null;
+            while (!op.allowSceneActivation) yield return null;
+            pendingLevel = name;
+            yield return null;
+            op.isDone = true;
         }
-        static IEnumerator Finish(AsyncOperation op, GameObject host) { yield return null; op.isDone = true; Object.Destroy(host); }
+
+        static IEnumerator UnloadSteps(AsyncOperation op) { yield return null; op.isDone = true; }
 
         static void DoLoad(string name)
         {
