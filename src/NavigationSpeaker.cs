@@ -33,9 +33,10 @@ public class NavigationSpeaker : NavigationButton
 
 	private void Invalidate()
 	{
-		// Saves the on/off state as default volume 1 or 0, which MusicManager.Play treats as
-		// silence at 0.
+		// Saves the on/off state as default volume 1 or 0 in both managers; MusicManager.Play
+		// treats 0 as silence.
 		SoundManager.instance.SetVolume (SoundType.DEFAULT, soundEnabled ? 1 : 0);
+		MusicManager.instance.SetVolume (SoundType.DEFAULT, soundEnabled ? 1 : 0);
 
 		spriteOn.enabled = soundEnabled;
 		spriteOff.enabled = !soundEnabled;

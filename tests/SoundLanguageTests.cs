@@ -34,10 +34,15 @@ public class SoundLanguageTests : GameTest
         Assert.False(GameManager.instance.soundEnabled);
         Assert.True(Shown("btnSpeaker_off") && !Shown("btnSpeaker_on"));
         Assert.All(Sources(), s => Assert.True(s.mute));
-        Do("wait 0.5", "tap btnSpeaker");
+        Do("wait 0.5", "tap btnIntro", "wait 0.6");
+        Assert.False(MusicManager.instance.IsPlaying("Intro"));
+        Do("tap btnSpeaker");
         Assert.All(Sources(), s => Assert.False(s.mute));
         Assert.True(Shown("btnSpeaker_on"));
         Assert.Equal(1, PlayerPrefs.GetInt("pref.sound.enabled", 0));
+        // Switched back on, the intro plays at once.
+        Do("wait 0.5", "tap btnIntro");
+        Assert.True(MusicManager.instance.IsPlaying("Intro"));
         NoExceptions();
     }
 
