@@ -83,6 +83,20 @@ public class GameMACTests : GameTest
     }
 
     [Fact]
+    public void OverlappingPlacedPartsCanBothBeTakenBack()
+    {
+        PlayerPrefs.SetInt("mac.current.level", 1);
+        Start("03_Game_MAC");
+        Place("Balloon_00");
+        Place("Cheese_01");
+        // The placed balloon and cheese overlap: a drag at the cheese takes one back to the panel, the next the other.
+        Do("drag Cheese_01 0,0 2", "drag Cheese_01 0,0 2");
+        foreach (var n in new[] { "Balloon_00", "Cheese_01" })
+            Assert.Equal(MAC_Component.SCALE_SMALL, Part(n).transform.localScale.x);
+        NoExceptions();
+    }
+
+    [Fact]
     public void RemovalCountContinuesAfterReload()
     {
         AchievementHelper.SetAchievementValue(Achievement.MAC_REMOVE_50_COMPONENTS, 48);

@@ -38,11 +38,11 @@ public static partial class Scenes
         MacPart<MAC_Seesaw>("Seesaw", seesaw);
     }
 
-    /// <summary>A part template: root collider, its type, Animator and the child sprites the code finds by name.</summary>
+    /// <summary>A part template: root sprite and collider (overlapping parts are picked by the root's sorting order), its
+    /// type, Animator and the child sprites the code finds by name.</summary>
     static T MacPart<T>(string name, AnimatorController controller, params string[] sprites) where T : MAC_Component
     {
-        var go = Kit.Obj(name, null, 0, 2000);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+        var go = Kit.Part(name, null, 0, 2000, 100, 100, "Main", 1);
         var part = go.AddComponent<T>();
         part.type = (MAC_Component.Type)System.Enum.Parse(typeof(MAC_Component.Type), System.Text.RegularExpressions.Regex.Replace(name, "(.)([A-Z])", "$1_$2"), true);
         go.GetComponent<Animator>().runtimeAnimatorController = controller;
