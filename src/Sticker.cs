@@ -71,6 +71,7 @@ public class Sticker : MonoBehaviour
 
 	private bool isTouched = false;
 	private bool isDrag = false;
+	private bool isShowing = false;
 
 	#endregion
 
@@ -97,6 +98,20 @@ public class Sticker : MonoBehaviour
 		OnStickerDragEndEvent = null;
 
 		StopAllCoroutines();
+
+		// An achievement pop-up destroyed with its scene before its flight ends keeps its
+		// achievement as the flight's end does, and lets go of the flag if it holds it.
+		if(type == Type.ACHIEVE && Singleton<GameManager>.instance != null)
+		{
+			if(!AchievementHelper.GetAchievement(achievement))
+			{
+				KeepAchievement();
+			}
+			if(isShowing)
+			{
+				Singleton<GameManager>.instance.isShowingAchievement = false;
+			}
+		}
 	}
 
 	#endregion
@@ -213,6 +228,17 @@ public class Sticker : MonoBehaviour
 
 	private void OnEnterJournal()
 	{
+		KeepAchievement();
+
+		btnNavigationJournal.Invalidate();
+		Destroy(gameObject);
+	}
+
+	/// <summary>
+	/// Saves the achievement and opens it for the journal.
+	/// </summary>
+	private void KeepAchievement()
+	{
 		AchievementHelper.SetAchievement(achievement, true);
 
 		// The open list is kept free of duplicates.
@@ -220,9 +246,6 @@ public class Sticker : MonoBehaviour
 		{
 			Singleton<GameManager>.instance.openAchiements.Add(achievement);
 		}
-
-		btnNavigationJournal.Invalidate();
-		Destroy(gameObject);
 	}
 
 	#endregion
@@ -239,7 +262,7 @@ public class Sticker : MonoBehaviour
 			yield return new WaitForSeconds(0.5f);
 		}
 
-		Singleton<GameManager>.instance.isShowingAchievement = true;
+		Singleton<GameManager>.instance.isShowingAchievement = isShowing = true;
 		sprite.enabled = true;
 
 		Vector3 posStart = transform.position;
@@ -298,7 +321,7 @@ public class Sticker : MonoBehaviour
 		// running coroutine finishes this step; the next queued sticker can then show.
 		OnEnterJournal();
 
-		Singleton<GameManager>.instance.isShowingAchievement = false;
+		Singleton<GameManager>.instance.isShowingAchievement = isShowing = false;
 	}
 
 	#endregion

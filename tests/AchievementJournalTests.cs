@@ -43,6 +43,21 @@ public class AchievementJournalTests : GameTest
     }
 
     [Fact]
+    public void APopUpLeftWithItsSceneIsKeptAndLetsTheNextShow()
+    {
+        Start("01_Scene_Departure", 1.5f);
+        Do("tap Cosmo", "tap Family_body", "tap Fikus", "tap PumpingWoman", "wait 0.3");
+        Assert.NotNull(GameObject.Find("Sticker_PYB_ALL_ANIMATIONS"));
+        Do("tap btnNext", "wait 2", "tap Cosmo", "wait 1.5", "tap Cosmo", "wait 1.5", "tap Cosmo", "wait 6");
+        Assert.Equal("02_Scene_Security", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("Sticker_SEC_COSMO_3_TIMES"));
+        Assert.True(AchievementHelper.GetAchievement(A.PYB_ALL_ANIMATIONS) && AchievementHelper.IsOpen(A.PYB_ALL_ANIMATIONS));
+        Assert.True(AchievementHelper.GetAchievement(A.SEC_COSMO_3_TIMES));
+        Assert.Equal("2", Counter());
+        NoExceptions();
+    }
+
+    [Fact]
     public void SecurityAllAnimationsCountsACharacterAnimatedByAnother()
     {
         Start("02_Scene_Security", 1.5f);
