@@ -30,7 +30,7 @@ public static class HostCommands
                 case "drag": Need(args, 2, 3); Drag(ScreenPoint(args[0]), ScreenPoint(args[1]), args.Count > 2 ? Seconds(args[2]) : 0.5f, 1); break;
                 case "drag2": Need(args, 2, 3); Drag(ScreenPoint(args[0]), ScreenPoint(args[1]), args.Count > 2 ? Seconds(args[2]) : 0.5f, 2); break;
                 case "back": Need(args, 0, 0); Input.PressKey(KeyCode.Escape); Player.Run(After); break;
-                case "gui": if (args.Count == 0) throw new ArgumentException("gui needs a label"); GUI.Press(string.Join(" ", args)); Player.Run(After); break;
+                case "gui": if (args.Count == 0) throw new ArgumentException("gui needs a label"); Gui(string.Join(" ", args)); break;
                 case "wait": Need(args, 1, 1); Player.Run(Seconds(args[0])); break;
                 case "show": Need(args, 0, 0); Show(); break;
                 case "quit": Need(args, 0, 0); Application.Quit(); break;
@@ -95,6 +95,14 @@ public static class HostCommands
         Player.Run(After);
     }
 
+    // As in Unity, a press lands only on a button drawn in the last frame.
+    static void Gui(string label)
+    {
+        if (!GUI.Labels.Contains(label)) throw new ArgumentException("no GUI button '" + label + "' is drawn (drawn: " + string.Join(", ", GUI.Labels) + ")");
+        GUI.Press(label);
+        Player.Run(After);
+    }
+
     static void Show()
     {
         foreach (GameObject root in Player.Objects().Where(g => g.transform.parent == null && g.activeInHierarchy && !g.name.StartsWith("~")))
@@ -111,6 +119,8 @@ public static class HostCommands
         if (text != null && (textRenderer == null || textRenderer.enabled)) sb.Append("  \"").Append(text.text).Append('"');
         var animator = go.GetComponent<Animator>();
         if (animator != null && animator.currentStateName != null) sb.Append("  <").Append(animator.currentStateName).Append('>');
+        Vector3 p = go.transform.position;
+        sb.Append("  @").Append(Mathf.RoundToInt(p.x).ToString(CultureInfo.InvariantCulture)).Append(',').Append(Mathf.RoundToInt(p.y).ToString(CultureInfo.InvariantCulture));
         Player.Out.WriteLine(sb.ToString());
         foreach (Transform child in go.transform) if (child.gameObject.activeSelf) Show(child.gameObject, depth + 1);
     }

@@ -115,6 +115,12 @@ public class AchievementJournalTests : GameTest
         Do("tap btnHome", "wait 2", "tap btnJournal", "wait 2");
         Assert.Equal("[scene] 07_Journal", log.ToString().Split('\n').Last(l => l.StartsWith("[scene]")).Trim());
         Assert.Equal(6, Page());
+
+        // Quitting saves the bookmark too.
+        Do("tap Book_emptyLeft", "quit");
+        Player.Reset(); PlayerPrefs.Reload(); Scenes.RegisterAll();
+        Start("07_Journal");
+        Assert.Equal(5, Page());
         NoExceptions();
     }
 

@@ -94,6 +94,9 @@ public class HomeTests : GameTest
         };
         Player.Run(4f);
         Assert.Equal(0, clicks);
+        // A press on a label that isn't drawn is refused, not kept for later.
+        Do("gui Monkey: On");
+        Assert.Contains("error: no GUI button 'Monkey: On' is drawn", log.ToString());
         Do("gui Monkey: Off", "wait 5");
         Assert.Contains("Monkey: On", GUI.Labels);
         Assert.InRange(clicks, 2, 5);

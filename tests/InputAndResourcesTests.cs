@@ -161,6 +161,7 @@ public class InputAndResourcesTests : GameTest
         Do("back", "wait 0.5", "tap btnNegative", "wait 0.5");
         Assert.True(Player.QuitRequested);
         Assert.Single(log.ToString().Split('\n'), l => l.Trim() == "[quit]");
+        Assert.Empty(Player.Objects());
         NoExceptions();
     }
 

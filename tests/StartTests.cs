@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +16,25 @@ public class StartTests : GameTest
         Assert.False(GameManager.instance.hasPreviousScene);
         Assert.True(GameManager.instance.hasNextScene);
         NoExceptions();
+    }
+
+    [Fact]
+    public void TheHostTakesTheScreenSizeFromItsSettingAndShowsPositions()
+    {
+        string commands = Path.GetTempFileName();
+        File.WriteAllLines(commands, new[] { "drag 0,-100 600,-100", "show", "quit" });
+        var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        start.ArgumentList.Add(commands);
+        start.Environment["UNITY_SCREEN"] = "1280x1024";
+        start.Environment["UNITY_PREFS"] = PlayerPrefs.FilePath;
+        using var host = Process.Start(start);
+        string output = host.StandardOutput.ReadToEnd();
+        host.WaitForExit();
+        File.Delete(commands);
+        // Narrower than 4:3, the home camera pans, clamped to its limit of 43.75.
+        Assert.Contains("Main Camera  @-44,0", output);
+        Assert.Contains("Airport_body  [Airport_body]  @-450,-100", output);
     }
 
     /// <summary>Loads a scene through GameManager and waits for the loading scene to pass.</summary>

@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) { Player.RequestLoad(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return Player.RequestLoadAsync(name); }
         public static void OpenURL(string url) { Player.Print("[url] " + url); }
-        public static void Quit() { Player.Print("[quit]"); Player.QuitRequested = true; }
+        public static void Quit() { Player.Quit(); }
     }
 
     /// <summary>Prefs kept in a plain key=value file between runs (path from UNITY_PREFS, else beside the build).</summary>
@@ -74,10 +74,12 @@ namespace UnityEngine
         public static void Reload() { values = null; }
     }
 
+    /// <summary>The device's screen in pixels: UNITY_SCREEN=WxH (e.g. 1280x1024), else 1400 x 1050.</summary>
     public static class Screen
     {
-        public static int width = 1400;
-        public static int height = 1050;
+        static readonly string[] size = (Environment.GetEnvironmentVariable("UNITY_SCREEN") ?? "1400x1050").Split('x');
+        public static int width = int.Parse(size[0], CultureInfo.InvariantCulture);
+        public static int height = int.Parse(size[1], CultureInfo.InvariantCulture);
     }
 
     public static class GUI
@@ -88,14 +90,14 @@ namespace UnityEngine
         public static readonly List<string> Labels = new List<string>();
         static readonly List<string> drawing = new List<string>();
 
-        /// <summary>The host presses a button by its label; it reads true in the next OnGUI that draws it.</summary>
+        /// <summary>The host presses a button by its label; it reads true if the next frame draws it, else it is dropped.</summary>
         public static void Press(string label) { pressed.Add(label); }
         public static bool Button(Rect position, string text)
         {
             drawing.Add(text);
             return pressed.Remove(text);
         }
-        internal static void EndFrame() { Labels.Clear(); Labels.AddRange(drawing); drawing.Clear(); }
+        internal static void EndFrame() { Labels.Clear(); Labels.AddRange(drawing); drawing.Clear(); pressed.Clear(); }
     }
 
     public class WWW

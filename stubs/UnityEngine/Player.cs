@@ -18,8 +18,10 @@ namespace UnityEngine
         static readonly List<KeyValuePair<float, Object>> destroyQueue = new List<KeyValuePair<float, Object>>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static List<KeyValuePair<FieldInfo, object>> scriptStatics;
         static List<Component> deferred;
         static string pendingLevel;
+        static bool inFrame;
         internal static bool creatingAssets;
 
         /// <summary>Where the game's log, sounds, loads and URLs are printed.</summary>
@@ -34,13 +36,32 @@ namespace UnityEngine
         #region [ Host calls ]
         public static void RegisterScene(string name, Action setup) { scenes[name] = setup; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
 
-        /// <summary>Clears every object, routine and time, as a fresh start of the player.</summary>
+        /// <summary>Clears every object, routine and time and reloads the scripts, as a fresh start of the player.</summary>
         public static void Reset()
         {
             foreach (var go in objects.ToList()) DestroyNow(go, false);
+            ReloadScripts();
             objects.Clear(); components.Clear(); routines.Clear(); destroyQueue.Clear();
-            pendingLevel = null; QuitRequested = false; Exceptions.Clear();
+            pendingLevel = null; QuitRequested = false; inFrame = false; Exceptions.Clear();
             Time.Reset(); Input.Reset(); Application.loadedLevelName = ""; Application.loadedLevel = 0;
+        }
+
+        /// <summary>The game's static fields (its assembly is Assembly-CSharp, as Unity names it) go back to the values
+        /// they had at the first reset, before any scene ran, as when a new player process loads the scripts.</summary>
+        static void ReloadScripts()
+        {
+            if (scriptStatics != null)
+            {
+                foreach (var s in scriptStatics) s.Key.SetValue(null, s.Value);
+                return;
+            }
+            Type[] types = Assembly.Load("Assembly-CSharp").GetTypes();
+            var bases = types.SelectMany(t => t.BaseType == null ? new Type[0] : new[] { t.BaseType })
+                             .Where(b => b.IsConstructedGenericType && types.Contains(b.GetGenericTypeDefinition()));
+            scriptStatics = types.Concat(bases).Where(t => !t.ContainsGenericParameters).Distinct()
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         }
 
         /// <summary>Loads a level at once, as the player does with the first scene.</summary>
@@ -49,6 +70,7 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
+            inFrame = true;
             Time.Advance();
             FrameCount++;
             Input.BeginFrame();
@@ -66,6 +88,7 @@ namespace UnityEngine
             GUI.EndFrame();
             EndOfFrame();
             Input.EndFrame();
+            inFrame = false;
         }
 
         /// <summary>Runs frames for the given simulated seconds (or until the game quits).</summary>
@@ -131,7 +154,23 @@ namespace UnityEngine
         {
             var due = destroyQueue.Where(d => d.Key <= Time.time + 0.00001f).ToList();
             foreach (var d in due) { destroyQueue.Remove(d); DestroyNow(d.Value); }
-            if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; DoLoad(level); }
+            if (QuitRequested) DestroyRoots(true);
+            else if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; DoLoad(level); }
+        }
+
+        /// <summary>Destroys the scene's root objects with their messages; all of them, or those not kept across loads.</summary>
+        static void DestroyRoots(bool all)
+        {
+            foreach (var go in objects.Where(g => !g.destroyed && g.transform.parent == null && (all || !g.keep)).ToList()) DestroyNow(go);
+        }
+
+        /// <summary>Quits as the player does: the loaded objects are destroyed (OnDestroy runs) at the frame's end,
+        /// or at once between frames.</summary>
+        internal static void Quit()
+        {
+            Print("[quit]");
+            QuitRequested = true;
+            if (!inFrame) DestroyRoots(true);
         }
 
         internal static void DestroyNow(Object obj) { DestroyNow(obj, true); }
@@ -296,7 +335,7 @@ namespace UnityEngine
 
         static void DoLoad(string name)
         {
-            foreach (var go in objects.Where(g => !g.destroyed && g.transform.parent == null && !g.keep).ToList()) DestroyNow(go);
+            DestroyRoots(false);
             Application.loadedLevelName = name;
             Application.loadedLevel = Math.Max(0, sceneOrder.IndexOf(name));
             Print("[scene] " + name);
