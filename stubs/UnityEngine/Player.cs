@@ -56,8 +56,7 @@ namespace UnityEngine
                 return;
             }
             Type[] types = Assembly.Load("Assembly-CSharp").GetTypes();
-            var bases = types.SelectMany(t => t.BaseType == null ? new Type[0] : new[] { t.BaseType })
-                             .Where(b => b.IsConstructedGenericType && types.Contains(b.GetGenericTypeDefinition()));
+            var bases = types.Select(t => t.BaseType).Where(b => b != null && b.IsConstructedGenericType && types.Contains(b.GetGenericTypeDefinition()));
             scriptStatics = types.Concat(bases).Where(t => !t.ContainsGenericParameters).Distinct()
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral && !f.IsInitOnly)
