@@ -162,7 +162,7 @@ public class AnimationPart
 
 			if(scale.enabled)
 			{
-				transform.localScale = Vector3.Scale(scaleOrigin, scale.from);
+				transform.localScale = (scale.from == Vector3.zero ? scaleOrigin : this.originLocalScale) + Vector3.Scale(this.originLocalScale, scale.from);
 			}
 				
 			yield return new WaitForSeconds(this.delay);
@@ -170,9 +170,8 @@ public class AnimationPart
 
 		while (t < 1f)
 		{
-			// Progress is scaled by Time.timeScale on top of deltaTime, so a timeScale of 0.5
-			// slows the animation further, and at 0 it never ends.
-			t += Time.deltaTime * (Time.timeScale/duration); 
+			// Time.deltaTime is already scaled by Time.timeScale.
+			t += Time.deltaTime / duration; 
 
 			if(translation.enabled)
 			{
@@ -205,10 +204,8 @@ public class AnimationPart
 
 		if (OnCompletedEvent != null)
 		{
+			// Subscribers stay, so the sequence's own handler chains the parts on every run.
 			OnCompletedEvent.Invoke(transform);
-			// Subscribers are dropped after one invocation, so each Play needs fresh listeners;
-			// the sequence's own handler is lost after the first run as well.
-			OnCompletedEvent = null;
 		}
 	}
 
@@ -310,12 +307,16 @@ public class AnimationSequence
 		// Add to the first
 		if(delay > 0)
 		{
-			// The extra delay is added to the stored part and never removed, so every later Play
-			// with a delay lengthens it again.
+			// The part reads its delay as it starts, so the extra delay is taken back after it.
 			this.animationPartList[0].delay += delay;
 		}
 
 		this.PlayAnimationPart(0, this.animator, this.transform);
+
+		if(delay > 0)
+		{
+			this.animationPartList[0].delay -= delay;
+		}
 	}
 
 	#endregion

@@ -119,4 +119,24 @@ public class GamePYBTests : GameTest
         Assert.Equal(2, Game.numberOfBags);
         NoExceptions();
     }
+
+    [Fact]
+    public void ASequencePlayedAgainRunsAllItsPartsAndKeepsItsSizeAndDelayOnlyForThatPlay()
+    {
+        Start("01_Game_PYB");
+        var manager = Find<AnimationManager>();
+        AnimationSequence bobble = manager.animations.list.First(s => s.name == "PYB_bobble");
+        Transform target = new GameObject("Target").transform;
+        int completed = 0;
+        for (int i = 1; i <= 2; i++)
+        {
+            // Two parts of 0.1875 s each after a 0.5 s delay.
+            manager.Play(target, bobble, false, (name, t) => completed++, 0.5f);
+            Player.Run(0.2f);
+            Assert.Equal(Vector3.one, target.localScale);
+            Player.Run(0.8f);
+            Assert.Equal(i, completed);
+        }
+        NoExceptions();
+    }
 }
