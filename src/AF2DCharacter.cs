@@ -118,11 +118,6 @@ public class AF2DCharacter : MonoBehaviour
     /// </summary>
     private StateLayer[] stateLayers;
 
-    /// <summary>
-    /// A flag indicating whether the character was in transition or not.
-    /// </summary>
-    private bool wasInTransition;
-	
     // =============================================================================
 
     /// <summary>
@@ -186,15 +181,14 @@ public class AF2DCharacter : MonoBehaviour
 
             if (animator.IsInTransition(layer))
             {
-                // wasInTransition is a single flag shared by all layers and overwritten at the end
-                // of each layer's pass, so with several layers a later layer sees the earlier
-                // layer's value.
-                if (!wasInTransition)
+                // Each layer keeps its own flag, so one layer's blend does not start or end events
+                // for another.
+                if (!stateLayers[layer].wasInTransition)
                 {
 					if (OnTransitionStartEvent != null) OnTransitionStartEvent(this, layer, stateLayers[layer].currentState);
                 }
             }
-            else if (wasInTransition)
+            else if (stateLayers[layer].wasInTransition)
             {
                 // The end event reports the state left behind, because previousState is only
                 // updated once the name hash changes below.
@@ -212,7 +206,7 @@ public class AF2DCharacter : MonoBehaviour
 
                 // Clearing the click trigger after a state change stops a stored click from firing
                 // a second transition.
-                animator.ResetTrigger(DEFAULT_TRIGGER_NAME);
+                animator.ResetTrigger(triggerName);
 			}
 			else
 			{
@@ -220,7 +214,7 @@ public class AF2DCharacter : MonoBehaviour
 				isIdle = !animator.IsInTransition(layer);
 			}
 
-            wasInTransition = animator.IsInTransition(layer);
+            stateLayers[layer].wasInTransition = animator.IsInTransition(layer);
         }
 	}
 	
@@ -298,5 +292,10 @@ public class AF2DCharacter : MonoBehaviour
         /// The previous character state.
         /// </summary>
         public AnimatorStateInfo previousState;
+
+        /// <summary>
+        /// A flag indicating whether the layer was in transition or not.
+        /// </summary>
+        public bool wasInTransition;
     }
 }
