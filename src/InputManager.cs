@@ -26,6 +26,7 @@ public class InputManager : Singleton<InputManager>
     private bool isMultiTouch;
     private bool isLongPressPossible;
     private bool isTouchSwipePossible;
+    private int swipeDelayCount;
     private float inactivityIntervals;
     private float inactivityStart;
     
@@ -200,8 +201,8 @@ public class InputManager : Singleton<InputManager>
                         if(this.touchVelocity > InputManager.TOUCH_SWIPE_VELOCITY_THRESHOLD && this.touchPosDeltaSum > InputManager.TOUCH_SWIPE_DISTANCE_THRESHOLD)
                         {
                             this.isTouchSwipePossible = true;
-                            // Each fast frame starts another timer, and the first one to finish
-                            // clears the swipe flag even if the finger is still moving.
+                            // Each fast frame starts another timer; only the latest one clears the
+                            // swipe flag.
                             StartCoroutine(SwipeDelay(InputManager.TOUCH_SWIPE_DELAY_SECONDS));
                         }
                             
@@ -269,7 +270,10 @@ public class InputManager : Singleton<InputManager>
     #region [ Private Methods ]
     IEnumerator SwipeDelay(float seconds)
     {
+        int swipeDelay = ++this.swipeDelayCount;
         yield return new WaitForSeconds(seconds);
+
+        if (swipeDelay != this.swipeDelayCount) { yield break; }
 
         this.isTouchSwipePossible = false;
         this.isInputEnabled = true;
@@ -370,13 +374,13 @@ public class InputManager : Singleton<InputManager>
         }
         if (this.raycastHitObject != null && this.raycastHitObject2D != null)
         {
-            // The 3D against 2D comparison uses a weight of 100, not 10000, and a missing renderer
+            // The 3D against 2D comparison uses the same weight of 10000, and a missing renderer
             // scores 0. On a tie the 2D object wins.
             this.sortingOrder = this.raycastHitObject.GetComponent<Renderer>() != null ? 
-                (this.raycastHitObject.GetComponent<Renderer>().sortingLayerID * 100) + this.raycastHitObject.GetComponent<Renderer>().sortingOrder : 0;
+                (this.raycastHitObject.GetComponent<Renderer>().sortingLayerID * 10000) + this.raycastHitObject.GetComponent<Renderer>().sortingOrder : 0;
 
             this.sortingOrder2D = this.raycastHitObject2D.GetComponent<Renderer>() != null ? 
-                (this.raycastHitObject2D.GetComponent<Renderer>().sortingLayerID * 100) + this.raycastHitObject2D.GetComponent<Renderer>().sortingOrder : 0;
+                (this.raycastHitObject2D.GetComponent<Renderer>().sortingLayerID * 10000) + this.raycastHitObject2D.GetComponent<Renderer>().sortingOrder : 0;
 
             if (this.sortingOrder > this.sortingOrder2D)
             {
@@ -397,6 +401,7 @@ public class InputManager : Singleton<InputManager>
 
         this.touchPosCurrent = posStart.ToScreen();
         this.touchedObject = GetObjectByRaycast(this.touchPosCurrent);
+        this.touchedObjectDown = this.touchedObject;
 
         if (OnClickEvent != null)
         {
@@ -420,9 +425,9 @@ public class InputManager : Singleton<InputManager>
         }
         yield return 0;
 
-        // The release is raycast at the start position, and touchedObjectDown is not set by this
-        // method, so UP carries an object only if one remains from an earlier real touch.
-        this.touchPosCurrent = posStart.ToScreen();
+        // The release is raycast at the end position; UP carries the object only if it is the one
+        // pressed at the start.
+        this.touchPosCurrent = posEnd.ToScreen();
         this.touchedObject = GetObjectByRaycast(this.touchPosCurrent);
 
         if (OnClickEvent != null)

@@ -10,9 +10,11 @@ public class GameSECTests : GameTest
     static SEC_Game Game => Find<SEC_Game>();
     static string Title => Find<Dialog>().txtTitle.GetComponent<TextMesh>().text;
 
-    /// <summary>An item riding on screen that the front traveller owns (or not); waits for one to come.</summary>
+    /// <summary>An item riding on screen that the front traveller owns (or not); waits out the pause after a
+    /// swipe, then for one to come.</summary>
     SEC_Item OnBelt(bool own)
     {
+        Do("wait 0.3");
         for (int i = 0; i < 400; i++)
         {
             SEC_Game game = Game;

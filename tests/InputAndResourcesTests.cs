@@ -38,6 +38,15 @@ public class InputAndResourcesTests : GameTest
         Assert.Equal(new[] { "DOWN Kid1_body", "UP Kid1_body", "SINGLE Kid1_body" }, Take());
         Do("tap 0,0", "tap btnSpeaker");
         Assert.Equal(new[] { "DOWN null", "UP null", "DOWN null", "UP null" }, Take());
+
+        // A simulated drag releases where it ends: on the pressed object, or off it.
+        Vector3 kid = HostCommands.Point("Kid1_body");
+        InputManager.instance.SimulateMouseDrag(kid, kid + new Vector3(5, 5), 0.2f);
+        Player.Run(0.5f);
+        Assert.Equal("UP Kid1_body", Take("UP").Single());
+        InputManager.instance.SimulateMouseDrag(kid, Vector3.zero, 0.2f);
+        Player.Run(0.5f);
+        Assert.Equal("UP null", Take("UP").Single());
         Do("back");
         Assert.Equal(new[] { "back" }, Take());
         NoExceptions();
@@ -171,6 +180,7 @@ public class InputAndResourcesTests : GameTest
         Start();
         var music = MusicManager.instance;
         Assert.Equal("MusicManager", music.name);
+        Assert.Equal(0.4f, music.GetVolume(SoundType.BACKGROUND), 3);
         music.Play("Intro");
         Assert.True(music.IsPlaying("Intro"));
         Do("wait 8.1");
