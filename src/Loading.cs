@@ -8,6 +8,7 @@ public class Loading : MonoBehaviour
 
 	public void SetVisible(bool visible = true)
 	{
+		this.visible = visible;
 		SetLoadingObjectsActive(visible);
 	}
 

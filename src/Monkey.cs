@@ -52,7 +52,8 @@ public class Monkey : MonoBehaviour {
 
     private IEnumerator Run() {
         yield return new WaitForSeconds(Random.Range(DELAY_SECONDS * 0.75f, DELAY_SECONDS * 1.25f));
-        if (isEnabled) {
+        // Picks only while some character can be clicked, so the search below ends.
+        if (isEnabled && characters.Any(c => c != null && c.isClickable && c.tag != "GUI")) {
             while(nextCharacter == null || !nextCharacter.isClickable || nextCharacter.tag == "GUI") {
                 nextCharacter = characters[Random.Range(0, characters.Length)];
             }

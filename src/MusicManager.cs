@@ -76,7 +76,7 @@ public class MusicManager : MonoBehaviour
 		// Cached values are read from PlayerPrefs here; a missing key yields 1, full volume.
 		volumeDefault = GetVolume(SoundType.DEFAULT, true);
 		volumeVoice = GetVolume(SoundType.VOICE, true);
-		volumeBackground = GetVolume(SoundType.BACKGROUND, true);
+		volumeBackground = PlayerPrefs.GetFloat(PREF_VOLUME_BACKGROUND, 1);
 
 		// Add AudioSource to all sound in sounds array
 		sounds.ForEach (s => {
@@ -213,10 +213,12 @@ public class MusicManager : MonoBehaviour
 			return;
 		}
 
-		// An atomic item restarts only when idle; otherwise a one-shot overlaps any sound already
-		// playing.
-		if (sound.atomic && !sound.audioSource.isPlaying) {
-			sound.audioSource.Play ();
+		// An atomic item starts only when idle and is skipped while it plays; otherwise a one-shot
+		// overlaps any sound already playing.
+		if (sound.atomic) {
+			if (!sound.audioSource.isPlaying) {
+				sound.audioSource.Play ();
+			}
 		} else {
 			sound.audioSource.PlayOneShot (sound.audioSource.clip);
 		}

@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -27,7 +29,7 @@ public class HomeTests : GameTest
             Player.Run(35f);
             Assert.InRange(X("Cloud2"), -2250f, -2100f);
 
-            Do("drag 0,-100 600,-100");
+            Do("drag 0,-100 600,-100", "wait 0.3");
             Assert.Equal(-43.75f, Camera.main.transform.position.x, 2);
             Do("drag 0,-100 -600,-100");
             Assert.Equal(43.75f, Camera.main.transform.position.x, 2);
@@ -58,6 +60,7 @@ public class HomeTests : GameTest
         Go("btnNext", "06_Scene_Destination");
         Assert.Equal(5, log.ToString().Split("[scene] 00_Loading").Length - 1);
         Assert.All(Find<Loading>().GetComponentsInChildren<SpriteRenderer>(true), s => Assert.False(s.gameObject.activeSelf));
+        Assert.False(Find<Loading>().IsVisible());
 
         Go("btnJournal", "07_Journal");
         Go("btnPrevious", "06_Scene_Destination");
@@ -103,6 +106,12 @@ public class HomeTests : GameTest
         Do("gui Monkey: On", "wait 4");
         int after = clicks;
         Player.Run(4f);
+        Assert.Equal(after, clicks);
+
+        // With no character clickable, the monkey skips its turn instead of searching for good.
+        foreach (var c in UnityEngine.Object.FindObjectsOfType<AF2DCharacter>()) c.SetClickability(false);
+        Do("gui Monkey: Off");
+        Assert.True(Task.Run(() => Player.Run(4f)).Wait(TimeSpan.FromSeconds(20)), "the monkey hangs");
         Assert.Equal(after, clicks);
         NoExceptions();
     }
