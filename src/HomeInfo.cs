@@ -286,9 +286,9 @@ public class HomeInfo : MonoBehaviour {
         float durationHalf = 0.4f;
 
         while (t < 1.0f) {
-            // Scaled by timeScale and 0.4, so the slide takes about 0.4 s at normal speed and
-            // freezes while timeScale is 0.
-            t += Time.deltaTime * (Time.timeScale / durationHalf);
+            // Time.deltaTime is already scaled by timeScale, so the slide takes about 0.4 s at
+            // normal speed and freezes while timeScale is 0.
+            t += Time.deltaTime / durationHalf;
             arrow.position = Vector3.Lerp(startPos, targetPos, Mathf.SmoothStep(0f, 1f, t));
             yield return 0;
         }

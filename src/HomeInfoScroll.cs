@@ -43,6 +43,7 @@ public class HomeInfoScroll : MonoBehaviour {
         IM = Singleton<InputManager>.instance;
         LM = Singleton<LanguageManager>.instance;
         origPos = transform.position;
+        startPositionScroll = origPos;
         OnLangChanged(LM.GetLanguage());
         LM.OnLanguageChangedEvent += OnLangChanged;
         IM.OnClickEvent += OnClick;

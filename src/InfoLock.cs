@@ -88,6 +88,8 @@ public class InfoLock : MonoBehaviour {
             if (deltaY > UNLOCK_DISTANCE) {
                 // Without a listener there is nothing to unlock, so the gate stays up.
                 if (OnUnlockEvent != null) {
+                    // One drag unlocks once; the next drag starts with a new press.
+                    isMultiMoving = false;
                     Unlock();
                 }
             }

@@ -25,7 +25,10 @@ public class InfoTests : GameTest
         Assert.False(MenuShown);
         Assert.True(GameObject.Find("HomeKids") != null);
 
+        int unlocks = 0;
+        Info.infoLock.OnUnlockEvent += () => unlocks++;
         Do("drag2 0,300 0,-300", "wait 1");
+        Assert.Equal(1, unlocks);
         Assert.False(LockShown);
         Assert.True(MenuShown);
         Assert.Null(GameObject.Find("HomeKids"));
