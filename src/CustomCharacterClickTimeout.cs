@@ -18,6 +18,12 @@ public class CustomCharacterClickTimeout : MonoBehaviour {
 		this.customCharacterScript.OnCustomEvent += OnCustomEvent;
 	}
 
+	private void OnDestroy () {
+		if (this.customCharacterScript != null) {
+			this.customCharacterScript.OnCustomEvent -= OnCustomEvent;
+		}
+	}
+
 	private void OnCustomEvent() {
 		// The flag drops clicks that come in during the timeout, so only one cool-down runs at a
 		// time.

@@ -39,9 +39,9 @@ public class MultiCharacterClickTimeout : MonoBehaviour {
         SetCharactersClickable(false);
         inTimeout = true;
         yield return new WaitForSeconds(timeout);
-        // With waiting enabled, clickability comes back here only while wCharasNotIdle is set.
-        // Otherwise it stays off until the next watched state change.
-        if (!waitForCharactersOption.enabled || waitForCharactersOption.wCharasNotIdle) {
+        // With waiting enabled, clickability comes back here only while all watched characters are
+        // idle. Otherwise it stays off until the next watched state change.
+        if (!waitForCharactersOption.enabled || !waitForCharactersOption.wCharasNotIdle) {
             SetCharactersClickable(true);
         }
         inTimeout = false;
