@@ -240,6 +240,12 @@ public class SEC_Item : MonoBehaviour
         // Items that reach the end are taken off the belt list so the same item can spawn again.
         if (posOrigin.x >= endPos.x)
         {
+            // An item still held is let go, as kill removes the handlers that would see the release.
+            if (isDragMode)
+            {
+                isDragMode = false;
+                SetLayerOrder(Vector3.down);
+            }
             mother.DeleteFromBelt(this.name);
             isOnTheBelt = false;
             kill();

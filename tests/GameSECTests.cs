@@ -84,6 +84,19 @@ public class GameSECTests : GameTest
     }
 
     [Fact]
+    public void ItemHeldUntilItsTripEndsIsLetGo()
+    {
+        Start("02_Game_SEC");
+        SEC_Item item = OnBelt(false);
+        var body = item.GetComponentInChildren<SpriteRenderer>();
+        int order = body.sortingOrder;
+        Do("hold " + item.name + " 14");
+        Assert.False(item.isOnTheBelt);
+        Assert.Equal(order, body.sortingOrder);
+        NoExceptions();
+    }
+
+    [Fact]
     public void ThreeWrongDropsFailTheLevelAndCancelReturnsToSecurity()
     {
         Start("02_Game_SEC");
