@@ -51,9 +51,9 @@ public class SEC_SignLettersColors : MonoBehaviour
 		// для случайности 
 		int letterIndex = currentLetterIndex;
 		int colorIndex = currentArrowIndex;
-		// Both indices must change from the last pick; with only one letter sprite the loop never
-		// ends, and with either list empty nothing is picked.
-		while (letterSprites.Count > 0 && colorSprites.Count > 0 && (letterIndex == currentLetterIndex || colorIndex == currentArrowIndex))
+		// Both indices must change from the last pick, the letter only when there is more than one;
+		// with either list empty nothing is picked.
+		while (letterSprites.Count > 0 && colorSprites.Count > 0 && ((letterIndex == currentLetterIndex && letterSprites.Count > 1) || colorIndex == currentArrowIndex))
 		{
 			letterIndex = Random.Range(0, letterSprites.Count);
 			// A range starting at -1 means one draw in Count+1 shows no color sprite.
