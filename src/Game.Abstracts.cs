@@ -176,7 +176,7 @@ public abstract class Game : MonoBehaviour {
 		numberOfLives = lifeCount;
 		if(lifeCounter != null)
 		{
-			Destroy(lifeCounter);
+			Destroy(lifeCounter.gameObject);
 		}
 		
 		lifeCounter = GameHelper.CreateLifeCounter(lifeCount, transform);
