@@ -46,18 +46,18 @@ public class BLK_VehicleAnimation : MonoBehaviour {
 
         Singleton<SoundManager>.instance.Play(SOUND_NAME_MOTOR);
         if (this.spritesLightRandom.Count > 0) {
-            StartCoroutine(AnimateLightsRandom());
+            StartCoroutine("AnimateLightsRandom");
         } 
         if (this.spritesLightSimultaneous.Count > 0) {
-            StartCoroutine(AnimateLightsSimultaneous());
+            StartCoroutine("AnimateLightsSimultaneous");
             Singleton<SoundManager>.instance.Play(SOUND_NAME_LIGHTS);
         } 
         if (this.spritesLightAlternating.Count > 0) {
-            StartCoroutine(AnimateLightsAlternating());
+            StartCoroutine("AnimateLightsAlternating");
             Singleton<SoundManager>.instance.Play(SOUND_NAME_LIGHTS);
         } 
         if (this.spritesRotation.Count > 0) {
-            StartCoroutine(AnimateSpritesRotation());
+            StartCoroutine("AnimateSpritesRotation");
         } 
     }
 
@@ -65,11 +65,12 @@ public class BLK_VehicleAnimation : MonoBehaviour {
         Singleton<SoundManager>.instance.Stop(SOUND_NAME_MOTOR);
         Singleton<SoundManager>.instance.Stop(SOUND_NAME_LIGHTS);
 
-        // StopCoroutine by name does not stop coroutines started from an IEnumerator; these loops
-        // end instead because isAnimating is cleared below. The rotation loop also ends that way.
+        // The loops are started by name so these calls stop them, and a quick restart does not
+        // leave the old ones running beside the new.
         StopCoroutine("AnimateLightsRandom");
         StopCoroutine("AnimateLightsSimultaneous");
         StopCoroutine("AnimateLightsAlternating");
+        StopCoroutine("AnimateSpritesRotation");
 
         SetAllEnabled(false);
         this.isAnimating = false;
@@ -84,11 +85,11 @@ public class BLK_VehicleAnimation : MonoBehaviour {
     private void SwitchLight(List<SpriteRenderer> lights, int type) {
         switch (type) {
             case TYPE_RANDOM:
-                // With no light on, index is -1 and any new index is accepted. The loop needs at
-                // least two lights, otherwise it never leaves.
+                // With no light on, index is -1 and any new index is accepted; a single light that
+                // is on stays on.
                 var index = lights.IndexOf(lights.Where(l => l.enabled).FirstOrDefault());
                 var newIndex = index;
-                while(newIndex == index) {
+                while(newIndex == index && (index == -1 || lights.Count > 1)) {
                     newIndex = UnityEngine.Random.Range(0, lights.Count);
                 }
 
