@@ -160,7 +160,7 @@ public class PYB_Item : MonoBehaviour
       while (t < duration)
       {
          yield return new WaitForFixedUpdate();
-         t += Time.smoothDeltaTime;
+         t += Time.fixedDeltaTime;
 
          float p = t / duration;
 
@@ -201,7 +201,7 @@ public class PYB_Item : MonoBehaviour
       while (t < duration)
       {
          yield return new WaitForFixedUpdate();
-         t += Time.smoothDeltaTime;
+         t += Time.fixedDeltaTime;
 
          float p = t / duration;
 

@@ -82,7 +82,7 @@ public class PYB_Slingshot : MonoBehaviour
       while (t < duration)
       {
          yield return new WaitForFixedUpdate();
-         t += Time.smoothDeltaTime;
+         t += Time.fixedDeltaTime;
 
          float p = t / duration;
          // The band snaps back from full stretch to zero over 0.25 s, fastest at the start because

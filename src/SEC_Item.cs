@@ -220,7 +220,7 @@ public class SEC_Item : MonoBehaviour
         while (t < duration)
         {
             yield return new WaitForFixedUpdate();
-            t += Time.smoothDeltaTime;
+            t += Time.fixedDeltaTime;
             float i = t / duration;
             // posOrigin keeps moving while the item is dragged, so a missed drop snaps back to
             // where the belt has carried it by now.

@@ -151,7 +151,7 @@ public class SRU_Item : MonoBehaviour
 		while( t < duration )
 		{
 			yield return new WaitForFixedUpdate();
-			t += Time.smoothDeltaTime;
+			t += Time.fixedDeltaTime;
 
 			float i = t / duration;
 
