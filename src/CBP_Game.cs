@@ -95,7 +95,8 @@ public class CBP_Game : Game
 	public override void OnStart()
 	{
 		base.OnStart();
-		// Assume perfect at level start; any failure on this level clears it again.
+		// Assume perfect at level start; any failure on this level clears it again, unless an
+		// earlier run stored the level perfect.
 		achievLevelPerfect[currentLevel] = true;
 		achievementLocalValues[Achievement.CBP_25_TIMES_FULL_COMBI] = AchievementHelper.GetAchievementValue(Achievement.CBP_25_TIMES_FULL_COMBI);
 	}
@@ -163,7 +164,7 @@ public class CBP_Game : Game
 				OnAchieve(Achievement.CBP_MISS_LAST_3_TIMES);
 			}
 		}
-		achievLevelPerfect[currentLevel] = false;
+		achievLevelPerfect[currentLevel] = PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX+currentLevel, 0) == 1;
 
 		this.StopAllCoroutines();
 		

@@ -95,7 +95,8 @@ public class SEC_Game : Game
     public override void OnStart()
     {
         base.OnStart();
-        // Each level starts out perfect; any wrong drop in OnTargetDrop clears it.
+        // Each level starts out perfect; a wrong drop in OnTargetDrop clears it unless an earlier
+        // run stored the level perfect.
         achievLevelPerfect[currentLevel] = true;
         // Reloads the persisted counter so progress toward 100 matches carries across sessions.
         achievementLocalValues[Achievement.SEC_100_ITEMS_MATCHED] = AchievementHelper.GetAchievementValue(Achievement.SEC_100_ITEMS_MATCHED);
@@ -246,8 +247,9 @@ public class SEC_Game : Game
             {
                 achievementLocalValues[Achievement.SEC_10_IN_ONE_GO] = 0;
             }
-            // One wrong drop loses this level's perfect flag for the rest of the run.
-            achievLevelPerfect[currentLevel] = false;
+            // One wrong drop loses this run's perfect flag; the stored flag of an earlier perfect run
+            // still counts.
+            achievLevelPerfect[currentLevel] = UnityEngine.PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 0) == 1;
             Monitor.GetComponent<Animator>().SetTrigger("wrong");
             GateLight.GetComponent<Animator>().SetTrigger("wrong");
             activePerson.GetComponent<Animator>().SetTrigger("wrong");

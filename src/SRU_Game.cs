@@ -74,7 +74,8 @@ public class SRU_Game : Game
 
 	public override void OnStart()
 	{
-		// A level starts perfect and any crash while running clears it.
+		// A level starts perfect and any crash while running clears it, unless an earlier run
+		// stored the level perfect.
 		achievLevelPerfect[currentLevel] = true;
 		stewardess.Play();
 		base.OnStart();
@@ -187,7 +188,7 @@ public class SRU_Game : Game
 
 		if( isRunning )
 		{
-			achievLevelPerfect[currentLevel] = false;
+			achievLevelPerfect[currentLevel] = PlayerPrefs.GetInt( PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 0 ) == 1;
 			OnLoseLife();
 		}
 	}
