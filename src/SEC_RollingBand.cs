@@ -44,13 +44,14 @@ public class SEC_RollingBand : MonoBehaviour
 
     private void OnClickEvent(AF2DCharacter character, SpriteRenderer sprite, TouchEvent e)
 	{
-		// With isSingle, the band stops reacting only after the delayed triggers fire, so taps in
-		// those 3.5 seconds still start more runs.
+		// With isSingle, the band stops reacting at the first tap; its delayed triggers still fire.
 		if (isConsumed || otherCharacters == null || e != TouchEvent.UP)
 			return;
 		
 		foreach (AF2DCharacter c in otherCharacters)
 			c.SetTrigger(triggerName);
+        if (isSingle)
+            isConsumed = true;
         
         StartCoroutine(triggerAnimatioDelayed());
 
@@ -63,8 +64,6 @@ public class SEC_RollingBand : MonoBehaviour
             yield return new WaitForSeconds(delay);
         foreach (AF2DCharacter c in delayedCharacter)
             c.SetTrigger(delayTriggerName);
-        if (isSingle)
-            	isConsumed = true;
         yield return null;
         }
 }
