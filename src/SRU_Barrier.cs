@@ -98,7 +98,8 @@ public class SRU_Barrier : MonoBehaviour
 	{
 		yield return new WaitForSeconds( seconds );
 
-		// While paused the barrier stays in the list and in the scene.
+		// While paused the barrier waits, and is removed once the game runs again.
+		while( !mother.isRunning ) yield return null;
 		if( mother.isRunning )
 		{
 			airplane.barriers.Remove( this );
