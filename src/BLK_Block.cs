@@ -224,9 +224,9 @@ public class BLK_Block : MonoBehaviour
 			{
 				y--;
 			}
-			// Height uses tileSize.x for the half-length offset here, matching AdjustPosition, so
+			// Height uses tileSize.y for the half-length offset here, matching AdjustPosition, so
 			// both must change together.
-			posMin = new Vector3 (transform.position.x, y * mother.tileSize.y + mother.fieldRect.yMin + length * mother.tileSize.x * .5f, transform.position.z);
+			posMin = new Vector3 (transform.position.x, y * mother.tileSize.y + mother.fieldRect.yMin + length * mother.tileSize.y * .5f, transform.position.z);
 
 			y = (int)fieldPosition.y;
 			while (
@@ -235,7 +235,7 @@ public class BLK_Block : MonoBehaviour
 			{
 				y++;
 			}
-			posMax = new Vector3 (transform.position.x, y * mother.tileSize.y + mother.fieldRect.yMin + length * mother.tileSize.x * .5f, transform.position.z);
+			posMax = new Vector3 (transform.position.x, y * mother.tileSize.y + mother.fieldRect.yMin + length * mother.tileSize.y * .5f, transform.position.z);
 		}
 	}
 
@@ -251,7 +251,7 @@ public class BLK_Block : MonoBehaviour
         // Converts the centre back to the fractional tile index of the vehicle's back end.
         float posFieldOffset = (orientation == Orientation.HORIZONTAL
             ? (transform.position.x - length * mother.tileSize.x * 0.5f - mother.fieldRect.xMin) / mother.tileSize.x
-            : (transform.position.y - length * mother.tileSize.x * 0.5f - mother.fieldRect.yMin) / mother.tileSize.y);
+            : (transform.position.y - length * mother.tileSize.y * 0.5f - mother.fieldRect.yMin) / mother.tileSize.y);
 
 		// Rounding snaps to the nearest tile; 2.4 tiles from the start moves by 2.
 		float posFieldShift = (orientation == Orientation.HORIZONTAL
@@ -283,7 +283,7 @@ public class BLK_Block : MonoBehaviour
 		
 		Vector3 posEnd = (orientation == Orientation.HORIZONTAL
             ? new Vector3(mother.fieldRect.xMin + fieldPosition.x * mother.tileSize.x + length * mother.tileSize.x * 0.5f, transform.position.y, transform.position.z)
-            : new Vector3(transform.position.x, mother.fieldRect.yMin + fieldPosition.y * mother.tileSize.y + length * mother.tileSize.x * .5f, transform.position.z));
+            : new Vector3(transform.position.x, mother.fieldRect.yMin + fieldPosition.y * mother.tileSize.y + length * mother.tileSize.y * .5f, transform.position.z));
 		
 		for (float t = 0f; t < ADJUST_POSITION_DURATION_SECONDS; )
 		{

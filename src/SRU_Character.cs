@@ -39,8 +39,8 @@ public class SRU_Character : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The flag makes IsIdle false while a crash is handled, so a swipe in the same frame cannot
-	/// jump or crouch.
+	/// The flag makes IsIdle false from a crash until her next state change, so a swipe before the
+	/// crash animation starts cannot jump or crouch.
 	/// </summary>
 	void OnTriggerEnter( Collider other )
 	{
@@ -59,8 +59,6 @@ public class SRU_Character : MonoBehaviour
 			Singleton<SoundManager>.instance.Play( "stumble" );
 			mother.OnCrash( SRU_Barrier.Type.BAG );
 		}
-
-		hasTriggerEntered = false;
 	}
 
 	private void OnSwipeEvent( Vector3 posStart, Vector3 posEnd, float velocity )
@@ -84,6 +82,8 @@ public class SRU_Character : MonoBehaviour
 	{
 		if( character == this.character )
 		{
+			hasTriggerEntered = false;
+
 			if( currentState.IsName( CHARACTER_STATE_IDLE ) )
 				Singleton<SoundManager>.instance.Play( "walking" );
 			else if( currentState.IsName( CHARACTER_STATE_JUMP ) )
