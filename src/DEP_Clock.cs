@@ -94,7 +94,7 @@ public class DEP_Clock : MonoBehaviour {
     while (t < duration) {
       yield return new WaitForFixedUpdate();
 
-      t += Time.smoothDeltaTime;
+      t += Time.fixedDeltaTime;
       float step = t / duration;
       
       handleMinute.localRotation = Quaternion.AngleAxis(startAngleMinute.z - 360 * step * rotationCountMinute, Vector3.forward);

@@ -121,7 +121,7 @@ public class DEP_Scale : MonoBehaviour  {
     while (t < duration) {
       yield return new WaitForFixedUpdate();
 
-      t += Time.smoothDeltaTime;
+      t += Time.fixedDeltaTime;
       float step = t / duration;
 
       handle.localRotation = Quaternion.Euler(Vector3.Lerp(startAngle, endAngle, step));

@@ -281,7 +281,7 @@ public class Sticker : MonoBehaviour
 			yield return new WaitForFixedUpdate();
 			// The loops end on time, not steps, so the final scale is set explicitly afterwards to
 			// remove the overshoot or shortfall.
-			t += Time.smoothDeltaTime;
+			t += Time.fixedDeltaTime;
 			float i = t / duration;
 			transform.localScale = Vector3.Lerp(scaleStart, scaleEnd, i);
 		}
@@ -295,7 +295,7 @@ public class Sticker : MonoBehaviour
 		while(t < duration)
 		{
 			yield return new WaitForFixedUpdate();
-			t += Time.smoothDeltaTime;
+			t += Time.fixedDeltaTime;
 			float i = t / duration;
 			transform.localScale = Vector3.Lerp(scaleStart, scaleEnd, i);
 		}
@@ -311,7 +311,7 @@ public class Sticker : MonoBehaviour
 		while(t < duration)
 		{
 			yield return new WaitForFixedUpdate();
-			t += Time.smoothDeltaTime;
+			t += Time.fixedDeltaTime;
 			float i = t / duration;
 			transform.position = Vector3.Lerp(posStart, posEnd, i);
 			transform.localScale = Vector3.Lerp(scaleStart, scaleEnd, i);
