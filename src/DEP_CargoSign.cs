@@ -33,6 +33,7 @@ public class DEP_CargoSign : MonoBehaviour  {
   }
   
   void OnDestroy() {
+    characterCar.OnStateChangedEvent -= OnStateChangedEvent;
     isActive = false;
     StopAllCoroutines();
   }

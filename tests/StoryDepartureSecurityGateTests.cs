@@ -59,6 +59,19 @@ public class StoryDepartureSecurityGateTests : GameTest
     }
 
     [Fact]
+    public void CargoSignRemovedLeavesTheCarAlone()
+    {
+        Start("01_Scene_Departure");
+        var arrowOn = GameObject.Find("CargoSign_arrow_on").GetComponent<SpriteRenderer>();
+        UnityEngine.Object.Destroy(GameObject.Find("CargoSign"));
+        Do("wait 0.1");
+        GameObject.Find("Cargotowcar").GetComponent<Animator>().SetTrigger("click");
+        Do("wait 0.5");
+        Assert.False(arrowOn.enabled);
+        NoExceptions();
+    }
+
+    [Fact]
     public void SecurityCharactersAndProps()
     {
         Start("02_Scene_Security");
