@@ -100,10 +100,7 @@ public class SRU_Barrier : MonoBehaviour
 
 		// While paused the barrier waits, and is removed once the game runs again.
 		while( !mother.isRunning ) yield return null;
-		if( mother.isRunning )
-		{
-			airplane.barriers.Remove( this );
-			Destroy( gameObject );
-		}
+		airplane.barriers.Remove( this );
+		Destroy( gameObject );
 	}
 }
