@@ -97,7 +97,7 @@ public class BLK_Game : Game {
 
         // Only fires when seconds is an exact multiple of 10, e.g. 10, 20, 30; fractional idle
         // times never match.
-        if (seconds % 10 == 0 && triggerBlock != null) {
+        if (seconds % INACTIVITY_SECONDS == 0 && triggerBlock != null) {
             CreateActionIndicator(0, triggerBlock.transform.position + new Vector3(0, 200, 0), Vector3.down, 3);
             hintArrow.Blink(3);
         }

@@ -32,7 +32,7 @@ public class CBP_Game : Game
 	
 	public List<string> buttons;
 
-	private bool[] achievLevelPerfect = new bool [5];
+	private bool[] achievLevelPerfect = new bool [LEVEL_MAX];
 
 	private const string PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX = "pref.achievement.CPB.all.perfect.";
 	#endregion

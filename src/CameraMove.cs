@@ -21,7 +21,7 @@ public class CameraMove : MonoBehaviour
 	void Start()
 	{
 		// граница перемещения камеры по координатам
-		minX = (1400 - Singleton<ScreenManager>.instance.sceneRect.width) * -.5f;
+		minX = (ScreenManager.NATIVE_SCREEN_WIDTH - Singleton<ScreenManager>.instance.sceneRect.width) * -.5f;
 		maxX = Mathf.Abs(minX);
 
 		Singleton<InputManager>.instance.OnClickEvent += OnClickEvent;

@@ -35,7 +35,7 @@ public class MAC_Game : Game {
         fieldRect = new Rect(Singleton<ScreenManager>.instance.sceneRectNative.xMin + Singleton<ScreenManager>.instance.sceneRectNative.width - Singleton<ScreenManager>.instance.sceneRect.height, Singleton<ScreenManager>.instance.sceneRect.yMin, Singleton<ScreenManager>.instance.sceneRect.height, Singleton<ScreenManager>.instance.sceneRect.height);
         // Six by six tiles, so a field position (3, 5) lands at fieldRect.x + 3 * tileSize.x,
         // fieldRect.y + 5 * tileSize.y.
-        tileSize = new Vector2(Mathf.Abs(fieldRect.width / 6.0f), Mathf.Abs(fieldRect.height / 6.0f));
+        tileSize = new Vector2(Mathf.Abs(fieldRect.width / COLUMNS), Mathf.Abs(fieldRect.height / ROWS));
 
         // The components in the scene act as templates; CreateComponent clones the first one of
         // each type, so every type a level uses must exist here once.

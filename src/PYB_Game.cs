@@ -12,8 +12,8 @@ public class PYB_Game : Game
 {
    public const int NUMBER_OF_PANEL_ITEMS_MAX = 8;
    /// <summary>
-   /// Horizontal spacing between queued items; PYB_Item.MoveUpRoutine shifts by the same 102, so
-   /// the two must change together.
+   /// Horizontal spacing between queued items; PYB_Item.MoveUpRoutine shifts an item by one such
+   /// step.
    /// </summary>
    public const int ITEM_SHIFT_X = 102;
 
@@ -108,7 +108,7 @@ public class PYB_Game : Game
    {
       // Only fires on exact multiples of 10 seconds, so the hint repeats every ten idle seconds
       // rather than every call.
-      if (seconds % 10f == 0f)
+      if (seconds % INACTIVITY_SECONDS == 0f)
       {
          // Assumes a bag is already open; currentBag is null before the first one opens.
          CreateActionIndicator(0, currentBag.transform.position + new Vector3(0f, 100f, 0f), Vector3.down, 3, null);

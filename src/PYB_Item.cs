@@ -228,7 +228,7 @@ public class PYB_Item : MonoBehaviour
    private IEnumerator MoveUpRoutine(bool enableRenderer)
    {
       Vector3 posStart = this.transform.position;
-      Vector3 posEnd = new Vector3(posStart.x - 102f, posStart.y, posStart.z);
+      Vector3 posEnd = new Vector3(posStart.x - PYB_Game.ITEM_SHIFT_X, posStart.y, posStart.z);
 
       this.transform.position = posEnd;
       if (enableRenderer)

@@ -36,7 +36,7 @@ public class SEC_Game : Game
     /// One flag per level (0..4); a level stays perfect only if no wrong drop happens in it, and
     /// the flags persist in PlayerPrefs.
     /// </summary>
-    private bool[] achievLevelPerfect = new bool[5];
+    private bool[] achievLevelPerfect = new bool[LEVEL_MAX];
     private const string PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX = "pref.achievement.SEC.all.perfect.";
 
     public SEC_Game()

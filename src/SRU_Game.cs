@@ -34,10 +34,9 @@ public class SRU_Game : Game
 	public int servicesCounter { get; private set; }
 
 	/// <summary>
-	/// One flag per level 0–4; currentLevel indexes it, so more than five levels would go out of
-	/// range.
+	/// One flag per level 0–4; currentLevel indexes it.
 	/// </summary>
-	private bool[] achievLevelPerfect = new bool[5];
+	private bool[] achievLevelPerfect = new bool[LEVEL_MAX];
 
 	public override GameType GetGameType()
 	{
