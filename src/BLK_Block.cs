@@ -109,7 +109,7 @@ public class BLK_Block : MonoBehaviour
         // Scaling a drag delta by this axis keeps only the component along the vehicle's length.
         this.posDirection = (orientation == Orientation.HORIZONTAL ? Vector3.right : Vector3.up); // Constant, drag direction will never change.
         // Any non-zero exit makes this the vehicle that can leave the board and end the level.
-        this.isTrigger = (exit == Vector3.zero ? false : true);
+        this.isTrigger = exit != Vector3.zero;
 
         this.character = GetComponent<AF2DCharacter>();
         vehicleAnimation = GetComponent<BLK_VehicleAnimation>();

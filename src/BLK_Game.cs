@@ -43,7 +43,7 @@ public class BLK_Game : Game {
         height = (int)(rows * tileMaxSize);
         // With tileMaxSize 122 the field is 854 x 610, so each tile is 122 x 122; integer division
         // keeps tiles whole when width is not an exact multiple.
-        tileSize = new Vector3(width / columns, height / rows);
+        tileSize = new Vector2(width / columns, height / rows);
 
         var topOffset = new Vector2(-1, -25);
         // Centres the field on the scene centre, shifted by topOffset, so fieldRect.xMin/yMin are

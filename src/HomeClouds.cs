@@ -24,11 +24,11 @@ public class HomeClouds : MonoBehaviour
 			this.clouds.Add( cloud );
 			startPosition.Add( cloud, cloud.transform.position );
 
-			var clone1 = script.CloneCloud( cloud, cloud.transform.position - new Vector3( 1125f, UnityEngine.Random.Range( -75f, 75f ), 0f ) );
+			var clone1 = script.CloneCloud( cloud, cloud.transform.position - new Vector3( 1125f, Random.Range( -75f, 75f ), 0f ) );
 			startPosition.Add( clone1, clone1.transform.position );
 			this.clouds.Add( clone1 );
 
-			var clone2 = script.CloneCloud( cloud, cloud.transform.position - new Vector3( 2250f, UnityEngine.Random.Range( -75f, 75f ), 0f ) );
+			var clone2 = script.CloneCloud( cloud, cloud.transform.position - new Vector3( 2250f, Random.Range( -75f, 75f ), 0f ) );
 			startPosition.Add( clone2, clone2.transform.position );
 			this.clouds.Add( clone2 );
 		}

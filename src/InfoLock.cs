@@ -72,7 +72,7 @@ public class InfoLock : MonoBehaviour {
         }
     }
 
-    private void OnMultiMoveEvent(UnityEngine.Vector3 posDelta) {
+    private void OnMultiMoveEvent(Vector3 posDelta) {
         if (isMultiMoving) {
             if (isFirstMultiMove) {
                 // First delta of a drag is the reference point; later deltas are measured against
@@ -80,10 +80,9 @@ public class InfoLock : MonoBehaviour {
                 mutliMovePosOffset = posDelta;
                 isFirstMultiMove = false;
             }
-            float deltaY = 0;
             // Positive when the touch moved down in posDelta's y; e.g. reference 0 and current
             // -500 gives 500, which passes 460.
-            deltaY = (1) * (mutliMovePosOffset.y - posDelta.y);
+            float deltaY = mutliMovePosOffset.y - posDelta.y;
 
             if (deltaY > UNLOCK_DISTANCE) {
                 // Without a listener there is nothing to unlock, so the gate stays up.

@@ -43,7 +43,7 @@ public class LifeCounter : MonoBehaviour {
 
 		for (int i=0; i<this.lifes.Length; i++) {
 			// The first numberOfLives markers are full and the rest empty.
-			this.lifes[i].SetIsFull(i < numberOfLives ? true : false);
+			this.lifes[i].SetIsFull(i < numberOfLives);
 		}
 	}
 

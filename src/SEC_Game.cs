@@ -39,11 +39,6 @@ public class SEC_Game : Game
     private bool[] achievLevelPerfect = new bool[LEVEL_MAX];
     private const string PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX = "pref.achievement.SEC.all.perfect.";
 
-    public SEC_Game()
-        : base()
-    {
-    }
-
     public override GameType GetGameType()
     {
         return GameType.SEC;
@@ -55,7 +50,7 @@ public class SEC_Game : Game
         {
             // Loads which levels were already finished perfectly in earlier sessions, so
             // SEC_ALL_PERFECT can span several sessions; read before base.Start() starts the level.
-            achievLevelPerfect[i] = UnityEngine.PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + i, 0) == 1;
+            achievLevelPerfect[i] = PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + i, 0) == 1;
         }
         base.Start();
         Singleton<SoundManager>.instance.OnSoundEnabled += OnSoundEnabled;
@@ -134,7 +129,7 @@ public class SEC_Game : Game
             {
                 // Only perfect levels are written; a non-perfect run never clears an earlier
                 // stored 1.
-                UnityEngine.PlayerPrefs.SetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 1);
+                PlayerPrefs.SetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 1);
             }
             if (currentLevel == 4)
             {
@@ -249,7 +244,7 @@ public class SEC_Game : Game
             }
             // One wrong drop loses this run's perfect flag; the stored flag of an earlier perfect run
             // still counts.
-            achievLevelPerfect[currentLevel] = UnityEngine.PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 0) == 1;
+            achievLevelPerfect[currentLevel] = PlayerPrefs.GetInt(PREF_ACHIEVEMENT_ALL_PERFECT_PREFIX + currentLevel, 0) == 1;
             Monitor.GetComponent<Animator>().SetTrigger("wrong");
             GateLight.GetComponent<Animator>().SetTrigger("wrong");
             activePerson.GetComponent<Animator>().SetTrigger("wrong");
@@ -396,16 +391,16 @@ public class SEC_Game : Game
                 {
                     // Picks random travellers until a free one is found; after 10 picks in a row
                     // that are all busy it waits 2 seconds so the loop doesn't lock the frame.
-                    SEC_Person tmp = person[UnityEngine.Random.Range(0, person.Count)];
-                    if (!tmp.isInLine)
+                    SEC_Person traveller = person[Random.Range(0, person.Count)];
+                    if (!traveller.isInLine)
                     {
-                        tmp.init(queue.Count);
-                        queue.Add(tmp);
+                        traveller.init(queue.Count);
+                        queue.Add(traveller);
                         i = 0;
                     }
                     if (i == 10)
                     {
-                        yield return new UnityEngine.WaitForSeconds(2);
+                        yield return new WaitForSeconds(2);
                         i = 0;
                     }
                     i++;
@@ -421,7 +416,7 @@ public class SEC_Game : Game
 
     private IEnumerator PlayWalking()
     {
-        yield return new UnityEngine.WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         Singleton<SoundManager>.instance.Play("Walking");
         yield return null;
     }
@@ -439,17 +434,17 @@ public class SEC_Game : Game
     /// </summary>
     private void SpawnObject()
     {
-        rnd = UnityEngine.Random.value;
+        rnd = Random.value;
         bool done = false;
         if (rnd < 1 - funUtils)
         {
             // Item is owned
-            rnd = UnityEngine.Random.value;
+            rnd = Random.value;
             if (rnd < ownedUtils)
             {
                 while (!done)
                 {
-                    SEC_Item obj = activePerson.items[UnityEngine.Random.Range(0, activePerson.items.Count)];
+                    SEC_Item obj = activePerson.items[Random.Range(0, activePerson.items.Count)];
                     // An item already on the belt is never spawned twice; a duplicate pick retries
                     // by recursion, which never ends if every candidate is already on the belt.
                     if (!itemBelt.Contains(obj.name))
@@ -469,7 +464,7 @@ public class SEC_Game : Game
             {
                 while (!done)
                 {
-                    SEC_Item obj = otherItems[UnityEngine.Random.Range(0, otherItems.Count)];
+                    SEC_Item obj = otherItems[Random.Range(0, otherItems.Count)];
                     if (!activePerson.items.Contains(obj) && !itemBelt.Contains(obj.name))
                     {
                         done = true;
@@ -488,7 +483,7 @@ public class SEC_Game : Game
         {
             while (!done)
             {
-                SEC_Item obj = funItems[UnityEngine.Random.Range(0, funItems.Count)];
+                SEC_Item obj = funItems[Random.Range(0, funItems.Count)];
                 if (!itemBelt.Contains(obj.name))
                 {
                     done = true;

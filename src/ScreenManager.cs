@@ -33,7 +33,7 @@ public class ScreenManager : Singleton<ScreenManager>
 
 		// Scene height in world units is the camera's full orthographic height, truncated to an
 		// integer.
-		this.sceneSize = new Vector3 ((int)(Camera.main.orthographicSize * 2), (int)(Camera.main.orthographicSize * 2));
+		this.sceneSize = new Vector2 ((int)(Camera.main.orthographicSize * 2), (int)(Camera.main.orthographicSize * 2));
 		this.sceneSize = Vector2.Scale (this.sceneSize, new Vector2 (this.screenOrientation == Orientation.HORIZONTAL ? 1 / this.screenAspect : this.screenAspect, 1));
 		this.sceneRect = new Rect (-this.sceneSize.x / 2, -this.sceneSize.y / 2, this.sceneSize.x, this.sceneSize.y);
 		// The native rect keeps the height and divides the width by density, mapping back to the
