@@ -130,8 +130,8 @@ public abstract class Game : MonoBehaviour {
 				Singleton<LanguageManager>.instance.GetString("dia_button_play"), 
 				Singleton<LanguageManager>.instance.GetString("dia_button_cancel"),
 				"Game_0" + ((int)gameType+1) + "_success",
-				OnSuccessDialogPostiveButtonClickEvent, 
-				OnSuccessDialogNegativeButtonClickEvent);
+				OnResultDialogPositiveButtonClickEvent, 
+				OnResultDialogNegativeButtonClickEvent);
 		}
 		else
 		{
@@ -143,8 +143,8 @@ public abstract class Game : MonoBehaviour {
 				Singleton<LanguageManager>.instance.GetString("dia_button_play"), 
 				Singleton<LanguageManager>.instance.GetString("dia_button_cancel"),
 				"Game_0" + ((int)gameType+1) + "_success",
-				OnSuccessDialogPostiveButtonClickEvent, 
-				OnSuccessDialogNegativeButtonClickEvent);
+				OnResultDialogPositiveButtonClickEvent, 
+				OnResultDialogNegativeButtonClickEvent);
 		}
 		
 		PlayerPrefs.SetInt(gameType.ToString().ToLower() + PLAYER_PREFS_CURRENT_LEVEL_SUFFIX, currentLevel);
@@ -162,8 +162,8 @@ public abstract class Game : MonoBehaviour {
 			Singleton<LanguageManager>.instance.GetString("dia_button_play"), 
 			Singleton<LanguageManager>.instance.GetString("dia_button_cancel"),
 			"Game_0" + ((int)gameType+1) + "_fail",
-			OnSuccessDialogPostiveButtonClickEvent, 
-			OnSuccessDialogNegativeButtonClickEvent);
+			OnResultDialogPositiveButtonClickEvent, 
+			OnResultDialogNegativeButtonClickEvent);
 	}
 	
 	public void PlaySound(string soundName)
@@ -212,12 +212,12 @@ public abstract class Game : MonoBehaviour {
 		GameHelper.CreateAchievement(achievement);
 	}
 	
-	private void OnSuccessDialogPostiveButtonClickEvent(DialogButton button)
+	private void OnResultDialogPositiveButtonClickEvent(DialogButton button)
 	{
 		LoadLevel(currentLevel);
 	}
 	
-	private void OnSuccessDialogNegativeButtonClickEvent(DialogButton button)
+	private void OnResultDialogNegativeButtonClickEvent(DialogButton button)
 	{
 		Singleton<GameManager>.instance.PreviousScene();
 	}

@@ -72,15 +72,14 @@ public class MultiCharacterClickTimeout : MonoBehaviour {
         }
 
         wChara.isIdle = isIdle;
-        // isNotIdleAnymore is true when no watched character has isIdle false, that is, when all
-        // of them are idle.
-        bool isNotIdleAnymore = waitForCharactersOption.wCharas.Where(a => !a.isIdle).FirstOrDefault() == null;
-        waitForCharactersOption.wCharasNotIdle = !isNotIdleAnymore;
+        // All are idle when no watched character has isIdle false.
+        bool areAllIdle = waitForCharactersOption.wCharas.Where(a => !a.isIdle).FirstOrDefault() == null;
+        waitForCharactersOption.wCharasNotIdle = !areAllIdle;
 
         // During a timeout, state changes only record the flags; the coroutine decides
         // clickability when it ends.
         if (!inTimeout) {
-            SetCharactersClickable(isNotIdleAnymore);
+            SetCharactersClickable(areAllIdle);
         }
     }
 

@@ -15,7 +15,7 @@ public class SEC_SignLettersColors : MonoBehaviour
 	/// <summary>
 	/// Starts at -2 because -1 is a valid pick meaning no color sprite shown.
 	/// </summary>
-	private int currentArrowIndex = -2;
+	private int currentColorIndex = -2;
 
 	void Start()
 	{
@@ -50,10 +50,10 @@ public class SEC_SignLettersColors : MonoBehaviour
 	{
 		// для случайности 
 		int letterIndex = currentLetterIndex;
-		int colorIndex = currentArrowIndex;
+		int colorIndex = currentColorIndex;
 		// Both indices must change from the last pick, the letter only when there is more than one;
 		// with either list empty nothing is picked.
-		while (letterSprites.Count > 0 && colorSprites.Count > 0 && ((letterIndex == currentLetterIndex && letterSprites.Count > 1) || colorIndex == currentArrowIndex))
+		while (letterSprites.Count > 0 && colorSprites.Count > 0 && ((letterIndex == currentLetterIndex && letterSprites.Count > 1) || colorIndex == currentColorIndex))
 		{
 			letterIndex = Random.Range(0, letterSprites.Count);
 			// A range starting at -1 means one draw in Count+1 shows no color sprite.
@@ -62,9 +62,9 @@ public class SEC_SignLettersColors : MonoBehaviour
 
 
 		currentLetterIndex = letterIndex;
-		currentArrowIndex = colorIndex;
+		currentColorIndex = colorIndex;
 
-		SetSpriteVisibility(currentLetterIndex, currentArrowIndex);
+		SetSpriteVisibility(currentLetterIndex, currentColorIndex);
 	}
 
 	/// <summary>
